@@ -1,0 +1,13 @@
+ namespace Normevia.Controls;
+
+public partial class AppSearchBar : ContentView
+{
+    #region Constructor
+
+    public AppSearchBar()
+    {
+        InitializeComponent();
+    }
+
+    #endregion
+}

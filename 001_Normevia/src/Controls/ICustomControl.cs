@@ -1,0 +1,7 @@
+namespace Normevia.Controls {
+    public interface ICustomControl {
+        void Connected();
+        void WillDisconnect();
+        void Disconnected();
+    }
+}

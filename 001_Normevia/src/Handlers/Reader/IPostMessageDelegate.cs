@@ -1,0 +1,5 @@
+namespace Normevia.Handlers.Reader {
+    public interface IPostMessageDelegate {
+        void OnPostMessage(string json);
+    }
+}

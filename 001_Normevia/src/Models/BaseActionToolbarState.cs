@@ -1,0 +1,10 @@
+namespace Normevia.Models {
+    public enum BaseActionToolbarState {
+        none,
+        expand,
+        delete,
+        filter,
+        logOut,
+        cancel
+    }
+}

@@ -1,0 +1,8 @@
+using IxveTec.Views;
+
+namespace Normevia.Services.Platform {
+    public interface IDevicePlatform {
+        ViewScreenOrientation GetScreenOrientation();
+    }
+
+}

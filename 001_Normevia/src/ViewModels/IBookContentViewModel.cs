@@ -1,0 +1,9 @@
+using IxveTec.Messages;
+using System;
+
+namespace Normevia.ViewModels {
+    public interface IBookContentViewModel {
+        IObservable<IBaseRequest> Request { get; }
+        IObserver<IBaseResponse> Response { get; }
+    }
+}

@@ -1,0 +1,28 @@
+#nullable disable
+using Microsoft.Extensions.DependencyInjection;
+using Normevia.Controls;
+using Normevia.ControlTemplates;
+using Normevia.Native.Interfaces;
+using Normevia.Native.Toolbars;
+using Normevia.Resources;
+using Normevia.Utils;
+using Normevia.ViewModels;
+
+namespace Normevia.Views;
+
+public partial class BookmarksListView : BasePageView
+{
+    public BookmarksListView(object args) : base(args)
+    {
+        InitializeComponent();
+    }
+
+    public BookmarksListView() : this(null)
+    {
+    }
+
+    protected override BaseViewModel BuildViewModel()
+    {
+        return this.Resolve<BookmarksListViewModel>();
+    }
+}

@@ -1,0 +1,29 @@
+using Normevia.Behaviors;
+using Normevia.Helpers;
+using Normevia.Utils;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
+using static Normevia.Utils.Statics;
+using Microsoft.Maui.Graphics;
+using Normevia.ViewModels;
+using Normevia.Models;
+
+namespace Normevia.Views
+{
+    public partial class DiaryView : BasePageView
+    {
+        public DiaryView(object args) : base(args)
+        {
+            InitializeComponent();
+        }
+
+        public DiaryView() : this(null)
+        {
+        }
+
+        protected override BaseViewModel BuildViewModel()
+        {
+            return this.Resolve<DiaryViewModel>();
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace IxveTec
+{
+    public enum BookListType
+    {
+        briefcase = 0
+        ,bookshelf = 1
+    }
+}

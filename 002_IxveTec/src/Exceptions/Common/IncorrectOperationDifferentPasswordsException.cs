@@ -1,0 +1,10 @@
+using System;
+
+namespace IxveTec.Exceptions.Common
+{
+    public class IncorrectOperationDifferentPasswordsException : Exception
+    {
+        public IncorrectOperationDifferentPasswordsException()
+        {}
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace IxveTec.Exceptions.Database
+{
+    public class DatabaseInitializationException : Exception
+    {
+        public DatabaseInitializationException(Exception innerException = null)
+            : base("Ошибка инициализации внутренней БД!", innerException)
+        {}
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace IxveTec.Exceptions
+{
+    public class UnableToOpenCourseException: Exception
+    {
+        public UnableToOpenCourseException()
+            : base("Невозможно открыть указанную книгу!")
+        {
+
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using IxveTec.Repositories;
+using IxveTec.Models.Data.Bookmarks;
+using System.Linq;
+using IxveTec.Models.Enums;
+
+namespace IxveTec.Interactors.Bookmarks;
+
+public class GetAllDefaultBookmarksUseCase : BaseBookmarkUseCase<List<ReaderBookmarkEntity>, object>
+{
+    public GetAllDefaultBookmarksUseCase(IBookmarksRepository bookmarksRepository) : base(bookmarksRepository)
+    {
+
+    }
+
+    protected async override Task<List<ReaderBookmarkEntity>> GetResultAsync(object param)
+    {
+        var userId = await GetUserIdAsync();
+
+        var bookmarkList = await GetAllAsync();
+        var result = bookmarkList
+            .Where(x => x.UserId == userId && x.Type == ReaderBookmarkType.defaultBookmark)
+            .ToList();
+        
+        return result;
+    }
+}

@@ -1,0 +1,7 @@
+namespace IxveTec.Models.Data
+{
+    public class ConfigContentLicense
+    {
+        public bool IsUnlimitedLicense { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace IxveTec.Models.Web
+{
+    public class AppNewsResponseModel
+    {
+        public AppNewsVersionsListItem[]? CurrentAppVersions { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using IxveTec.Presenters.Navigation;
+using IxveTec.Views.BookmarksListPage;
+using System;
+
+namespace IxveTec.Presenters.BookmarksListPage
+{
+    public interface IBookmarksListPagePresenter : IDisposable
+    {
+        IBookmarksListPagePresenter Initialize(IBookmarksListPageView loginPageView, IPageNavigation navigation);
+    }
+}

@@ -1,0 +1,10 @@
+using IxveTec.Presenters.Navigation;
+using IxveTec.Views.StartPage;
+
+namespace IxveTec.Presenters.StartPage
+{
+    public interface IStartPagePresenter
+    {
+        IStartPagePresenter Initialize(IStartPageView view, IPageNavigation navigation);
+    }
+}

@@ -1,0 +1,7 @@
+namespace IxveTec.Providers.Content
+{
+    public interface IContentProvider<T>
+    {
+        T GetResult(IContentProviderParameters param);
+    }
+}

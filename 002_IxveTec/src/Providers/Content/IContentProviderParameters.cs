@@ -1,0 +1,6 @@
+namespace IxveTec.Providers.Content
+{
+    public interface IContentProviderParameters
+    {
+    }
+}

@@ -1,0 +1,18 @@
+namespace IxveTec.Providers
+{
+    public enum TextSearchDirection
+    {
+        /// <summary>
+        /// Вперед с следующей страницы (например - новый поиск)
+        /// </summary>
+        forwardFromNext,
+        /// <summary>
+        /// Назад с предыдущей страницы
+        /// </summary>
+        backwardFromPrevious,
+        /// <summary>
+        /// Продолжение поиска вперед с текущей страницы
+        /// </summary>
+        forwardFromCurrent
+    }
+}

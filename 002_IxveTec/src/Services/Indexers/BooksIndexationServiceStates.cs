@@ -1,0 +1,12 @@
+namespace IxveTec.Services.Indexers
+{
+    public enum BooksIndexationServiceStates
+    {
+        idle,
+        indexWebItems,
+        indexWebItemsCovers,
+        indexStorageItems,
+        indexStorageItemsCovers,
+        finished
+    }
+}

@@ -1,0 +1,11 @@
+namespace IxveTec.Views
+{
+    /// <summary>
+    /// Ориентация экрана представления
+    /// </summary>
+    public enum ViewScreenOrientation
+    {
+        portrait,
+        landscape
+    }
+}
