@@ -9,6 +9,14 @@ namespace IxveTec.Database
         SQLiteConnection GetConnectionInstance();
     }
 
+    public interface IAppBookStorageIndexDatabaseProvider : ISqliteDatabaseProvider
+    {
+    }
+
+    public interface IContentCacheIndexDatabaseProvider : ISqliteDatabaseProvider
+    {
+    }
+
     public interface ISqliteDatabaseProvider
     {
         Version DatabaseVersion { get; }

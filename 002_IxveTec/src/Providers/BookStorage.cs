@@ -1,13 +1,11 @@
 using IxveTec.Configuration;
 using IxveTec.Models.Data;
 using IxveTec.Models.Data.Compression;
-using IxveTec.Models.Data.EpubInfo;
 using IxveTec.Models.Database.BookList;
 using IxveTec.Providers.Database;
 using IxveTec.Repositories;
 using IxveTec.Services.Compression;
 using IxveTec.Utils;
-using IxveTec.Utils.Serialization;
 using System;
 using System.Collections.Generic;
 using System.IO;

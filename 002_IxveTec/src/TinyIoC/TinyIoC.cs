@@ -130,5 +130,196 @@ namespace TinyIoC
         public static NamedParameterOverloads Default => _Default;
     }
 
+    /// <summary>
+    /// Thread safe dictionary used by the container and the reflection cache.
+    /// </summary>
+    public class SafeDictionary<TKey, TValue>
+    {
+        private readonly object _padlock = new object();
+        private readonly Dictionary<TKey, TValue> _Dictionary = new Dictionary<TKey, TValue>();
+
+        public TValue this[TKey key]
+        {
+            set
+            {
+                lock (_padlock)
+                {
+                    _Dictionary[key] = value;
+                }
+            }
+        }
+
+        public bool TryGetValue(TKey key, out TValue value)
+        {
+            lock (_padlock)
+            {
+                return _Dictionary.TryGetValue(key, out value);
+            }
+        }
+    }
+
+    public static class TypeExtensions
+    {
+        public static bool IsGenericType(this Type type)
+        {
+            return type.GetTypeInfo().IsGenericType;
+        }
+    }
+
+    [Serializable]
+    public class TinyIoCResolutionException : Exception
+    {
+        private const string ERROR_TEXT = "Unable to resolve type: {0}";
+
+        public TinyIoCResolutionException(Type type)
+            : base(String.Format(ERROR_TEXT, type.FullName))
+        {
+        }
+
+        public TinyIoCResolutionException(Type type, Exception innerException)
+            : base(String.Format(ERROR_TEXT, type.FullName), innerException)
+        {
+        }
+    }
+
+    /// <summary>
+    /// The container: registrations are singletons unless marked as multi instance, and
+    /// unregistered concrete classes are built on demand through their greediest resolvable constructor.
+    /// </summary>
+    public sealed class TinyIoCContainer
+    {
+        internal sealed class Registration
+        {
+            public Type ImplementationType;
+            public object Instance;
+            public bool MultiInstance;
+        }
+
+        /// <summary>
+        /// Options of one registration.
+        /// </summary>
+        public sealed class RegisterOptions
+        {
+            private readonly Registration _registration;
+
+            internal RegisterOptions(Registration registration)
+            {
+                _registration = registration;
+            }
+
+            public RegisterOptions AsSingleton()
+            {
+                _registration.MultiInstance = false;
+                return this;
+            }
+
+            public RegisterOptions AsMultiInstance()
+            {
+                _registration.MultiInstance = true;
+                _registration.Instance = null;
+                return this;
+            }
+        }
+
+        private static readonly TinyIoCContainer _Current = new TinyIoCContainer();
+
+        public static TinyIoCContainer Current => _Current;
+
+        private readonly SafeDictionary<Type, Registration> _registrations = new SafeDictionary<Type, Registration>();
+
+        public TinyIoCContainer()
+        {
+            Register(this);
+        }
+
+        public RegisterOptions Register<RegisterType, RegisterImplementation>()
+            where RegisterType : class
+            where RegisterImplementation : class, RegisterType
+        {
+            return AddRegistration(typeof(RegisterType), new Registration { ImplementationType = typeof(RegisterImplementation) });
+        }
+
+        public RegisterOptions Register<RegisterType>()
+            where RegisterType : class
+        {
+            return Register<RegisterType, RegisterType>();
+        }
+
+        public RegisterOptions Register<RegisterType>(RegisterType instance)
+            where RegisterType : class
+        {
+            return AddRegistration(typeof(RegisterType), new Registration { ImplementationType = instance.GetType(), Instance = instance });
+        }
+
+        public ResolveType Resolve<ResolveType>()
+            where ResolveType : class
+        {
+            return (ResolveType)Resolve(typeof(ResolveType));
+        }
+
+        private RegisterOptions AddRegistration(Type registerType, Registration registration)
+        {
+            _registrations[registerType] = registration;
+            return new RegisterOptions(registration);
+        }
+
+        private object Resolve(Type type)
+        {
+            if (!_registrations.TryGetValue(type, out var registration))
+            {
+                return Construct(type);
+            }
+
+            if (registration.MultiInstance)
+            {
+                return Construct(registration.ImplementationType);
+            }
+
+            lock (registration)
+            {
+                return registration.Instance ?? (registration.Instance = Construct(registration.ImplementationType));
+            }
+        }
+
+        private bool CanResolve(Type type)
+        {
+            return _registrations.TryGetValue(type, out _) || IsConstructable(type);
+        }
+
+        private static bool IsConstructable(Type type)
+        {
+            return type.IsClass && !type.IsAbstract && !type.ContainsGenericParameters && type != typeof(string);
+        }
+
+        private object Construct(Type type)
+        {
+            if (!IsConstructable(type))
+            {
+                throw new TinyIoCResolutionException(type);
+            }
+
+            var constructor = TinyIoCReflectionCache.GetUsableConstructors(type)
+                .FirstOrDefault(ctor => ctor.GetParameters().All(p => p.HasDefaultValue || CanResolve(p.ParameterType)));
+
+            if (constructor == null)
+            {
+                throw new TinyIoCResolutionException(type);
+            }
+
+            var args = constructor.GetParameters()
+                .Select(p => p.HasDefaultValue && !CanResolve(p.ParameterType) ? p.DefaultValue : Resolve(p.ParameterType))
+                .ToArray();
+
+            try
+            {
+                return constructor.Invoke(args);
+            }
+            catch (TargetInvocationException ex)
+            {
+                throw new TinyIoCResolutionException(type, ex.InnerException);
+            }
+        }
+    }
+
     #endregion TinyIoCContainer
 }

@@ -8,7 +8,7 @@ namespace IxveTec.Web
 {
     public class MoodleWebApi : IWebApiMoodle
     {
-        public static readonly string HostUri = "http://school-portal.example";
+        public static readonly string HostUri = System.Environment.GetEnvironmentVariable("HostUri") ?? "http://school-portal.example";
         public static readonly string ApiHostUri = $"{HostUri}/local/school/api.php";
         public static readonly string DownloadHostUri = $"{HostUri}/books/arhives";
         public static readonly string WebApiSecretString = "YOUR_API_SECRET";

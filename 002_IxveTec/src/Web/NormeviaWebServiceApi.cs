@@ -17,7 +17,7 @@ namespace IxveTec.Web
 {
     public class NormeviaWebServiceApi : IWebApi
     {
-        public const string NORMEVIA_HOST_NAME = "https://reader-app.example";
+        public static readonly string NORMEVIA_HOST_NAME = Environment.GetEnvironmentVariable("NORMEVIA_HOST_NAME") ?? "https://reader-app.example";
         private const string API_V1 = "api/v1";
         private const string API_V2 = "api/app/v2";
         #region Поля и свойства

@@ -7,6 +7,8 @@ namespace IxveTec.Exceptions.Web
     {
         public const string DEFAULT_TEXT = "Объект не найден!";
 
+        public BasicNotFoundWebException() : this(DEFAULT_TEXT) { }
+
         public BasicNotFoundWebException(string text = DEFAULT_TEXT, string description = null) : base(HttpStatusCode.NotFound, text, description)
         { }
     }

@@ -8,7 +8,6 @@ using IxveTec.Mappers.Common;
 using IxveTec.Storages;
 using IxveTec.Repositories;
 using IxveTec.Providers;
-using IxveTec.Services.Fs;
 using IxveTec.Web;
 
 

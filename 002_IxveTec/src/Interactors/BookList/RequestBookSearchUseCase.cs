@@ -5,9 +5,7 @@ using System.Reactive.Linq;
 using System.Threading.Tasks;
 using IxveTec.Models.Data;
 using IxveTec.Models.Data.Queries;
-using IxveTec.Providers.Http;
 using IxveTec.Repositories;
-using IxveTec.State.Background;
 using IxveTec.Services.Background;
 using IxveTec.Providers;
 

@@ -3,10 +3,7 @@ using System.Linq;
 using System.Reactive.Linq;
 using IxveTec.Mappers.Database;
 using IxveTec.Models.Database.AppDatabase;
-using IxveTec.Models.Presentation.Book;
-using IxveTec.Models.UI.Views;
 using IxveTec.Repositories;
-using IxveTec.UI.Views.Bookshelf;
 
 namespace IxveTec.Interactors.Briefcase;
 

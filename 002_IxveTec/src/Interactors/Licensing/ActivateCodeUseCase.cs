@@ -3,7 +3,6 @@ using System.Reactive.Linq;
 using IxveTec.Configuration;
 using IxveTec.Exceptions.Accounts;
 using IxveTec.Exceptions.Web;
-using IxveTec.Exceptions.Web.License;
 using IxveTec.Web;
 
 namespace IxveTec.Interactors.Licensing;

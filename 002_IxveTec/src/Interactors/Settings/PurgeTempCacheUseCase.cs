@@ -33,7 +33,7 @@ namespace IxveTec.Interactors.Settings
             // Отчистка кэша контента книг.             
             await _cacheStorage.RemoveAllAsync();
             // Запуск обработчика индексации.
-            _indexer.Start(restoreCovers: false);           
+            _indexer.Start(forceRefresh: false);           
             return null;      
         }
     }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using IxveTec.Configuration;
-using IxveTec.Constants;
 using IxveTec.Mappers.Common;
 using IxveTec.Models.Data;
 using IxveTec.Models.Data.Queries;

@@ -1,4 +1,3 @@
-using IxveTec.DIServices;
 using IxveTec.Exceptions.Web;
 using IxveTec.Models.Data.Diary;
 using IxveTec.Models.Web;

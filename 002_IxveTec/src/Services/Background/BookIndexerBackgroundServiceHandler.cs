@@ -5,7 +5,6 @@
  * cancel it. The two cover passes share a one-slot semaphore, so they run one after another. State
  * changes and finished covers reach listeners through the two events.
  */
-using IxveTec.Models.Compare;
 using IxveTec.Models.Events;
 using IxveTec.Providers;
 using IxveTec.Services.Indexers;

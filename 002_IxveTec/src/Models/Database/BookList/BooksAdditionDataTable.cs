@@ -1,5 +1,4 @@
 using IxveTec.Repositories;
-using IxveTec.Utils.TypeExtentions;
 using SQLite;
 using SQLiteNetExtensions.Attributes;
 

@@ -216,15 +216,15 @@ namespace IxveTec.Presenters.BookList.Impl
             if (item == null || index < 0) return;
             switch (state)
             {
-                case BookDownloaderStatesEnum.inProcess:
-                case BookDownloaderStatesEnum.unzipping:
+                case BookDownloaderStatesEnum.preparing:
+                case BookDownloaderStatesEnum.processing:
                     _executor.InvokeInMainThread(() =>
                     {
                         item.IsPlannedForDownload = true;
                     });
                     break;
 
-                case BookDownloaderStatesEnum.stopped:
+                case BookDownloaderStatesEnum.idle:
                 case BookDownloaderStatesEnum.finished:
                     _executor.InvokeInMainThread(() =>
                     {

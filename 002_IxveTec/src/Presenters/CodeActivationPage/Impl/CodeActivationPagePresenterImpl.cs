@@ -1,6 +1,5 @@
 using System;
 using IxveTec.Interactors.Licensing;
-using IxveTec.Models.Data.Licensing;
 using IxveTec.Presenters.Navigation;
 using IxveTec.Providers;
 using IxveTec.Resources;

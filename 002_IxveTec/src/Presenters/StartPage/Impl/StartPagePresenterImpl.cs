@@ -48,7 +48,7 @@ namespace IxveTec.Presenters.StartPage.Impl
             DispatchStatisticsUseCase = _resolver.Get<DispatchStatisticsUseCase>();
 
             CheckUserAuthenticatedUseCase.Execute(null,
-                onResult: OnCheckUserAuthenticatedUseCaseResult,
+                onNext: OnCheckUserAuthenticatedUseCaseResult,
                 onError: OnCheckUserAuthenticatedUseCaseError,
                 onComplete: () => { });
             DispatchStatisticsUseCase.Execute(null);

@@ -49,7 +49,7 @@ namespace IxveTec.Presenters.UserProfilePage.Impl
             LogOutUserUseCase?.Dispose();
             LogOutUserUseCase = _resolver.Get<LogOutUserUseCase>();
             LogOutUserUseCase.Execute(null,
-                onResult: (r) => OnLogOutUserUseCaseFinished(),
+                onNext: (r) => OnLogOutUserUseCaseFinished(),
                 onError: (e) => OnLogOutUserUseCaseFinished(),
                 onComplete: () => { });
         }
@@ -61,7 +61,7 @@ namespace IxveTec.Presenters.UserProfilePage.Impl
 
             GetCurrentUserProfileInfoUseCase = _resolver.Get<GetCurrentUserProfileInfoUseCase>();
             GetCurrentUserProfileInfoUseCase.Execute(null,
-                onResult: OnGetCurrentUserProfileInfoUseCaseResult,
+                onNext: OnGetCurrentUserProfileInfoUseCaseResult,
                 onError: OnGetCurrentUserProfileInfoUseCaseError,
                 onComplete: OnGetCurrentUserProfileInfoUseCaseComplete);
         }

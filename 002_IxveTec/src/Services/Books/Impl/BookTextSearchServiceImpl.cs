@@ -70,7 +70,7 @@ namespace IxveTec.Services.Books.Impl
                 return null;
 
             using (var s = Archive.OpenItemStream(item.FilePath))
-            using (var r = new System.IO.StreamReader(s))
+            using (var r = new global::System.IO.StreamReader(s))
                 return r.ReadToEnd();
         }
 

@@ -9,7 +9,7 @@ namespace IxveTec.Services.Compression.Impl
     {
         public CompressionFactoryImpl(){}
 
-        public IArchiveReader OpenArchive(System.IO.Stream stream, string pasword = null) => new SharpCompressReader(stream, pasword);
+        public IArchiveReader OpenArchive(global::System.IO.Stream stream, string pasword = null) => new SharpCompressReader(stream, pasword);
         public IArchiveReader OpenArchive(string archivePath, string pasword = null) => new SharpCompressReader(archivePath, pasword);
         public IArchiveReader OpenArchive(FileSystemStorageItem storageItem, string pasword = null) => new SharpCompressReader(storageItem, pasword);
     }

@@ -1,4 +1,3 @@
-using IxveTec.Collections;
 using IxveTec.Models.Messages;
 using System;
 using System.Reactive.Linq;

@@ -10,7 +10,6 @@ using IxveTec.Services.Compression;
 using IxveTec.Services.Graphics;
 using IxveTec.Utils;
 using IxveTec.Web;
-using IxveTec.Web.Models;
 using System;
 using System.IO;
 using System.Linq;
@@ -184,7 +183,7 @@ namespace IxveTec.Services.Indexers.Impl
             });
         }
 
-        public Task IndexWebServiceCoversAsync(System.Threading.CancellationToken cancellationToken, Action<IxveTec.Models.Events.IndexServiceOnProgressEventArgs> onProgress, bool forceRefresh)
+        public Task IndexWebServiceCoversAsync(global::System.Threading.CancellationToken cancellationToken, Action<IxveTec.Models.Events.IndexServiceOnProgressEventArgs> onProgress, bool forceRefresh)
         {
             return Task.Run(() =>
             {
@@ -200,7 +199,7 @@ namespace IxveTec.Services.Indexers.Impl
             });
         }
 
-        public Task IndexBookStorageCoversAsync(System.Threading.CancellationToken cancellationToken, Action<IxveTec.Models.Events.IndexServiceOnProgressEventArgs> onProgress, bool forceRefresh)
+        public Task IndexBookStorageCoversAsync(global::System.Threading.CancellationToken cancellationToken, Action<IxveTec.Models.Events.IndexServiceOnProgressEventArgs> onProgress, bool forceRefresh)
         {
             return Task.Run(() =>
             {

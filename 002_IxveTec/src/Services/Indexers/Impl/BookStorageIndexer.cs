@@ -112,7 +112,7 @@ namespace IxveTec.Services.Indexers.Impl
                 try
                 {
                     using (var archReader = CompressionFactory.OpenArchive(fileItem, AppConfig.BookContentPassword))
-                    using (var cfgStream = new System.IO.StreamReader(archReader.OpenItemStream(AppConfig.BookConfigurationFileName)))
+                    using (var cfgStream = new global::System.IO.StreamReader(archReader.OpenItemStream(AppConfig.BookConfigurationFileName)))
                         configJson = cfgStream.ReadToEnd();
 
                     if (configJson != null)

@@ -1,0 +1,9 @@
+namespace IxveTec.Interactors
+{
+    /// <summary>
+    /// Общий тип случаев использования
+    /// </summary>
+    public interface IBaseUseCase
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace IxveTec.Models.Web
+{
+    public class UserInfoItem
+    {
+    }
+}

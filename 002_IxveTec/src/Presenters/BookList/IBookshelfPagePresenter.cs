@@ -1,0 +1,6 @@
+namespace IxveTec.Presenters.BookList
+{
+    public interface IBookshelfPagePresenter : IBookListPresenter
+    {
+    }
+}

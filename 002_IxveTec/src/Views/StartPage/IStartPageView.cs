@@ -1,0 +1,6 @@
+namespace IxveTec.Views.StartPage
+{
+    public interface IStartPageView : IBaseNormeviaView
+    {
+    }
+}
