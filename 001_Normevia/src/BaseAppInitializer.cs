@@ -15,6 +15,7 @@ using Normevia.Services.Tracking.Impl;
 using Normevia.ViewModels;
 using System;
 using TinyIoC;
+using DevicePlatform = Normevia.Services.Platform.Impl.DevicePlatform;
 
 namespace Normevia
 {

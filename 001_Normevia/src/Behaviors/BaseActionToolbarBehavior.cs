@@ -2,10 +2,8 @@ using System;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Normevia.Models;
-using Normevia.Services.Dialog;
 using System.Windows.Input;
 using Normevia.Resources;
-using IxveTec.Services.Logging;
 using Microsoft.Maui.Graphics.Text;
 
 

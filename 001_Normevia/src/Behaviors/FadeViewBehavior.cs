@@ -3,7 +3,6 @@ using Microsoft.Maui.Controls;
 using System;
 using Normevia.AppSystem;
 using Microsoft.Maui.Controls.Xaml;
-using IxveTec.Services.Logging;
 
 namespace Normevia.Behaviors {
 

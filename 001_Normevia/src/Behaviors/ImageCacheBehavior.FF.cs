@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.PlatformConfiguration;
-using IxveTec.Services.Logging;
 
 namespace Normevia.Behaviors {
     public class ImageCacheBehavior : Behavior<Image> {

@@ -4,7 +4,6 @@ using Android.Widget;
 using System;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
-using IxveTec.Services.Logging;
 using aColor = Android.Graphics.Color;
 using mColor = Microsoft.Maui.Graphics.Color;
 using aView = Android.Views.View;
@@ -12,7 +11,7 @@ using mView = Microsoft.Maui.Controls.View;
 
 
 namespace Normevia.Behaviors {
-    public class TintBehavior : PlatformBehavior<mView> {
+    public class TintBehavior : PlatformBehavior<mView, aView> {
 
         public static readonly BindableProperty TintColorProperty = BindableProperty.Create(
             propertyName: "TintColor",

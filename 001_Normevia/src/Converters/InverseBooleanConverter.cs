@@ -1,4 +1,3 @@
-using Normevia.Helpers;
 using System;
 using System.Globalization;
 

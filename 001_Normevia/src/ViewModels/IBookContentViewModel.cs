@@ -1,4 +1,3 @@
-using IxveTec.Messages;
 using System;
 
 namespace Normevia.ViewModels {

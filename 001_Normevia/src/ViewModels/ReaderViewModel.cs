@@ -17,7 +17,6 @@ using IxveTec.Views.Reader;
 using IxveTec.Presenters.Navigation;
 using IxveTec.Presenters.Reader;
 using IxveTec.Models.Data.Reader;
-using IxveTec.Models.Views.Reader;
 using IxveTec.Utils;
 using Microsoft.Maui.ApplicationModel;
 

@@ -89,15 +89,15 @@ namespace Normevia.ViewModels
                 this.ShowOverlayDialog(
                     Normevia.Resources.Strings.SettingsViewPurgeDialogTitle,
                     Normevia.Resources.Strings.SettingsViewPurgeBooksDialogMessage,
-                    dismissOnBackdropTap: true,
+                    dismissOnTap: true,
                     true,
-                    positiveButtonText: Normevia.Resources.Strings.CommonYes,
-                    negativeButtonText: null,
-                    positiveButtonTapCallback: () =>
+                    positiveLabel: Normevia.Resources.Strings.CommonYes,
+                    negativeLabel: null,
+                    onPositive: () =>
                         OnSubmitBookStoragePurge?.Invoke()
                     ,
-                    negativeButtonTapCallback: null,
-                    dismissCancelCallback: null
+                    onNegative: null,
+                    onDismiss: null
                 )
             );
 
@@ -106,15 +106,15 @@ namespace Normevia.ViewModels
                 this.ShowOverlayDialog(
                     Strings.SettingsViewPurgeDialogTitle,
                     Strings.SettingsViewPurgeCacheDialogMessage,
-                    dismissOnBackdropTap: true,
+                    dismissOnTap: true,
                     true,
-                    positiveButtonText: Normevia.Resources.Strings.CommonYes,
-                    negativeButtonText: null,
-                    positiveButtonTapCallback: () =>
+                    positiveLabel: Normevia.Resources.Strings.CommonYes,
+                    negativeLabel: null,
+                    onPositive: () =>
                         OnSubmitCachePurge?.Invoke()
                     ,
-                    negativeButtonTapCallback: null,
-                    dismissCancelCallback: null
+                    onNegative: null,
+                    onDismiss: null
                 )
             );
         }

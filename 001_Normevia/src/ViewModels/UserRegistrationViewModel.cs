@@ -384,13 +384,13 @@ namespace Normevia.ViewModels
             this.ShowOverlayDialog(
                 Normevia.Resources.Strings.UserRegistrationViewTitle,
                 Normevia.Resources.Strings.UserRegistrationSuccessMessage,
-                dismissOnBackdropTap: false, 
-                showNegativeButton: false, 
-                positiveButtonText: null, 
-                negativeButtonText: null, 
+                dismissOnTap: false, 
+                hasNegative: false, 
+                positiveLabel: null, 
+                negativeLabel: null, 
                 _navigation.NavigateBack, 
-                negativeButtonTapCallback: null,
-                dismissCancelCallback: null
+                onNegative: null,
+                onDismiss: null
              );
         }
     }

@@ -1,4 +1,3 @@
-using Normevia.Helpers;
 using Normevia.ViewModels;
 
 namespace Normevia.Views

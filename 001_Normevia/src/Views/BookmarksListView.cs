@@ -1,9 +1,6 @@
 #nullable disable
 using Microsoft.Extensions.DependencyInjection;
 using Normevia.Controls;
-using Normevia.ControlTemplates;
-using Normevia.Native.Interfaces;
-using Normevia.Native.Toolbars;
 using Normevia.Resources;
 using Normevia.Utils;
 using Normevia.ViewModels;

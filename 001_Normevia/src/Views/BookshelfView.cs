@@ -1,7 +1,5 @@
 #nullable disable
 using Microsoft.Extensions.DependencyInjection;
-using Normevia.ControlTemplates;
-using Normevia.Native.Toolbars;
 using Normevia.Utils;
 using Normevia.ViewModels;
 

@@ -1,9 +1,7 @@
 using Normevia.Behaviors;
-using Normevia.Helpers;
 using Normevia.Utils;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
-using static Normevia.Utils.Statics;
 using Microsoft.Maui.Graphics;
 using Normevia.ViewModels;
 using Normevia.Models;

@@ -4,22 +4,12 @@ using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls; 
 using Microsoft.Maui.Graphics;
-using Normevia.Commands.Events;
-using Normevia.Template;
 using Normevia.Resources;
 using Normevia.Configuration;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Crashes;
 using Microsoft.AppCenter.Analytics;
-using Normevia.Services.UseCases;
 using Microsoft.Maui.Storage;
-using Normevia.Services.LocalStorage;
-using IxveTec.Database.DataStorage;
-using IxveTec.Messages;
-using IxveTec.Services.Logging;
-using IxveTec.Constants;
-using Normevia.Database.DataStorage;
-using IxveTec.Services.Logging.AppCenter;
 
 namespace GalteVia.MAUI {
     public partial class App : Application {

@@ -2,7 +2,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Compatibility;
-using Microsoft.Maui.Controls.Compatibility.Hosting;
 using Microsoft.Maui.Controls.Hosting;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Hosting;
@@ -11,15 +10,12 @@ using Microsoft.Maui.Storage;
 using Normevia.Configuration;
 using Normevia.Controls.Reader;
 using Normevia.Dialogs;
+#if ANDROID
 using Normevia.Handlers.Common;
-using Normevia.Handlers.Images;
 using Normevia.Handlers.Reader;
-using Normevia.Messages;
 using Normevia.Platforms.Android.Handlers;
+#endif
 using Normevia.Resources;
-using Normevia.Services.Dialog;
-using Normevia.Views.Dialogs.Search;
-using IxveTec.CommonIO;
 using IxveTec.Utils;
 
 namespace GalteVia.MAUI {
@@ -39,10 +35,12 @@ namespace GalteVia.MAUI {
                     fonts.AddFont("Roboto-Thin.ttf", Assets.FontNameThin);
                 })
                 .ConfigureMauiHandlers(handlers => {
+#if ANDROID
                     handlers.AddHandler(typeof(Shell), typeof(CustomAppShellHandler));
                     handlers.AddHandler(typeof(BookContentView), typeof(BookContentViewHandler));
                     handlers.AddHandler(typeof(Entry), typeof(EntryCustomHandler));
                     handlers.AddHandler(typeof(Label), typeof(LabelCustomHandler));
+#endif
                 });
 
             return builder.Build();

@@ -2,7 +2,6 @@ using IxveTec.Models.Data;
 using IxveTec.Models.Data.Books;
 using IxveTec.Providers;
 using IxveTec.Presenters;
-using IxveTec.Presenters.Errors;
 
 namespace Normevia.Repositories.Mocks
 {

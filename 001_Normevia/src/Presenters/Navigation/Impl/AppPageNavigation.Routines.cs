@@ -65,15 +65,15 @@ partial class AppPageNavigation
         {
             switch (tag)
             {
-                case NavigationPagesEnum.Welcome:
+                case NavigationPagesEnum.WelcomePage:
                     SetAppMainPage(new NavigationPage(page));
                     break;
 
-                case NavigationPagesEnum.Start:
+                case NavigationPagesEnum.StartPage:
                     SetAppMainPage(new NavigationPage(page));
                     break;
 
-                case NavigationPagesEnum.Home:
+                case NavigationPagesEnum.HomePage:
                     SetAppMainPage(page);
                     break;
 

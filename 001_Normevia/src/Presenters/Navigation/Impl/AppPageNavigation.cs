@@ -22,28 +22,28 @@ public partial class AppPageNavigation : IPageNavigation
     private bool _hasPendingRequest;
 
     readonly List<Tuple<Type, NavigationPagesEnum>> PageTagsMap = new List<Tuple<Type, NavigationPagesEnum>> {
-        new Tuple<Type, NavigationPagesEnum>(typeof(AboutAppView), NavigationPagesEnum.AboutApp),
-        new Tuple<Type, NavigationPagesEnum>(typeof(BookmarksListView), NavigationPagesEnum.BookmarksList),
-        new Tuple<Type, NavigationPagesEnum>(typeof(BookshelfView), NavigationPagesEnum.Bookshelf),
-        new Tuple<Type, NavigationPagesEnum>(typeof(BriefcaseView), NavigationPagesEnum.Briefcase),
-        new Tuple<Type, NavigationPagesEnum>(typeof(CodeActivationView), NavigationPagesEnum.CodeActivation),
-        new Tuple<Type, NavigationPagesEnum>(typeof(DiaryView), NavigationPagesEnum.Diary),
-        new Tuple<Type, NavigationPagesEnum>(typeof(LoginView), NavigationPagesEnum.Login),
-        new Tuple<Type, NavigationPagesEnum>(typeof(ReaderView), NavigationPagesEnum.Reader),
-        new Tuple<Type, NavigationPagesEnum>(typeof(StartView), NavigationPagesEnum.Start),
-        new Tuple<Type, NavigationPagesEnum>(typeof(UserProfileView), NavigationPagesEnum.UserProfile),
-        new Tuple<Type, NavigationPagesEnum>(typeof(UserRegistrationView), NavigationPagesEnum.UserRegistration),
-        new Tuple<Type, NavigationPagesEnum>(typeof(WelcomeView), NavigationPagesEnum.Welcome),
-        new Tuple<Type, NavigationPagesEnum>(typeof(AppShell), NavigationPagesEnum.Home),
-        new Tuple<Type, NavigationPagesEnum>(typeof(SettingsView), NavigationPagesEnum.Settings),
+        new Tuple<Type, NavigationPagesEnum>(typeof(AboutAppView), NavigationPagesEnum.AboutNormeviaPage),
+        new Tuple<Type, NavigationPagesEnum>(typeof(BookmarksListView), NavigationPagesEnum.BookmarksListPage),
+        new Tuple<Type, NavigationPagesEnum>(typeof(BookshelfView), NavigationPagesEnum.BookshelfPage),
+        new Tuple<Type, NavigationPagesEnum>(typeof(BriefcaseView), NavigationPagesEnum.BriefcasePage),
+        new Tuple<Type, NavigationPagesEnum>(typeof(CodeActivationView), NavigationPagesEnum.CodeActivationPage),
+        new Tuple<Type, NavigationPagesEnum>(typeof(DiaryView), NavigationPagesEnum.DiaryPage),
+        new Tuple<Type, NavigationPagesEnum>(typeof(LoginView), NavigationPagesEnum.LoginPage),
+        new Tuple<Type, NavigationPagesEnum>(typeof(ReaderView), NavigationPagesEnum.ReaderPage),
+        new Tuple<Type, NavigationPagesEnum>(typeof(StartView), NavigationPagesEnum.StartPage),
+        new Tuple<Type, NavigationPagesEnum>(typeof(UserProfileView), NavigationPagesEnum.UserProfilePage),
+        new Tuple<Type, NavigationPagesEnum>(typeof(UserRegistrationView), NavigationPagesEnum.UserRegistrationPage),
+        new Tuple<Type, NavigationPagesEnum>(typeof(WelcomeView), NavigationPagesEnum.WelcomePage),
+        new Tuple<Type, NavigationPagesEnum>(typeof(AppShell), NavigationPagesEnum.HomePage),
+        new Tuple<Type, NavigationPagesEnum>(typeof(SettingsView), NavigationPagesEnum.SettingsPage),
     };
 
     readonly HashSet<NavigationPagesEnum> NavitateToWhiteList = new HashSet<NavigationPagesEnum>{
-        NavigationPagesEnum.Login, NavigationPagesEnum.UserRegistration, NavigationPagesEnum.Reader
+        NavigationPagesEnum.LoginPage, NavigationPagesEnum.UserRegistrationPage, NavigationPagesEnum.ReaderPage
     };
 
     readonly HashSet<NavigationPagesEnum> SetPageToWhiteList = new HashSet<NavigationPagesEnum>{
-        NavigationPagesEnum.Welcome, NavigationPagesEnum.Start, NavigationPagesEnum.Home
+        NavigationPagesEnum.WelcomePage, NavigationPagesEnum.StartPage, NavigationPagesEnum.HomePage
     };
 
     public AppPageNavigation(ILog log)
@@ -78,7 +78,7 @@ public partial class AppPageNavigation : IPageNavigation
 
     public NavigationPagesEnum FindTagByPage(Page page)
     {
-        return PageTagsMap.Where(x => x.Item1 == page?.GetType()).Select(x => x.Item2).FirstOrDefault(NavigationPagesEnum.Default);
+        return PageTagsMap.Where(x => x.Item1 == page?.GetType()).Select(x => x.Item2).FirstOrDefault(NavigationPagesEnum.None);
     }
 
     public Type FindPageByTag(NavigationPagesEnum tag)

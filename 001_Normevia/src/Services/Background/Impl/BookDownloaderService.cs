@@ -393,7 +393,7 @@ namespace Normevia.Services.Background.Impl
 
             MainThread.BeginInvokeOnMainThread(() =>
             {
-                SetState(BookDownloaderStatesEnum.Idle);
+                SetState(BookDownloaderStatesEnum.finished);
             });
         }
 
@@ -413,9 +413,9 @@ namespace Normevia.Services.Background.Impl
             MainThread.BeginInvokeOnMainThread(() =>
             {
                 if (id < 0)
-                    SetState(BookDownloaderStatesEnum.NotDownloaded);
+                    SetState(BookDownloaderStatesEnum.idle);
                 else
-                    SetState(BookDownloaderStatesEnum.Downloading);
+                    SetState(BookDownloaderStatesEnum.processing);
 
                 if (totalBytes > 0)
                     SetProgress(currentBytes, totalBytes);
@@ -472,7 +472,7 @@ namespace Normevia.Services.Background.Impl
                     return;
                 }
 
-                SetState(BookDownloaderStatesEnum.Pending);
+                SetState(BookDownloaderStatesEnum.preparing);
 
                 SavedBookTitle = book?.Title ?? "";
 
@@ -528,7 +528,7 @@ namespace Normevia.Services.Background.Impl
 
         private BooksTableModel GetBookByCourseId(string courseId)
         {
-            var list = _indexRepo.GetAllByItemSource(BookIndexRepositoryItemSourceEnum.Local);
+            var list = _indexRepo.GetAllByItemSource(BookIndexRepositoryItemSourceEnum.webService);
 
             return list
                 .Where(x => x.CourseId == courseId)

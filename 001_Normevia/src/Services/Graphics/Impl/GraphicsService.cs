@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using Size = System.Drawing.Size;
 
 using Android.Graphics;
 using Normevia.Resources;

@@ -46,13 +46,13 @@ namespace Normevia.Services.Platform.Impl
                 var surfaceOrientation = windowManager.DefaultDisplay.Rotation;
 
                 return (surfaceOrientation == SurfaceOrientation.Rotation90 || surfaceOrientation == SurfaceOrientation.Rotation270)
-                    ? ViewScreenOrientation.Landscape
-                    : ViewScreenOrientation.Portrait;
+                    ? ViewScreenOrientation.landscape
+                    : ViewScreenOrientation.portrait;
             }
             catch (Exception e)
             {
                 _log.Error($"{GetType()} {e.Message}");
-                return ViewScreenOrientation.Portrait;
+                return ViewScreenOrientation.portrait;
             }
         }
 

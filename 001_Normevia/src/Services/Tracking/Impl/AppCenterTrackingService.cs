@@ -5,7 +5,6 @@
  */
 using System;
 using System.Collections.Generic;
-using IxveTec.Constants;
 using IxveTec.Services.Tracking;
 
 using Microsoft.AppCenter;

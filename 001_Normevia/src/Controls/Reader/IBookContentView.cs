@@ -1,0 +1,8 @@
+using Normevia.ViewModels;
+
+namespace Normevia.Controls.Reader;
+
+public interface IBookContentView
+{
+    IBookContentViewModel ViewModel { get; set; }
+}
