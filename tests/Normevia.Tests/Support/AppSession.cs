@@ -75,6 +75,22 @@ public sealed class AppSession : IDisposable
         return (TPage)Host.FrontPage;
     }
 
+    /// <summary>
+    /// Registers a new user at the web service stand-in and logs it in through the app's own
+    /// account manager, then restarts the app, which now opens on its shell.
+    /// </summary>
+    public async Task<AppSession> LogInNewUser()
+    {
+        var login = "user" + Guid.NewGuid().ToString("N")[..8];
+        await Task.Run(() =>
+        {
+            var accounts = Resolve<IxveTec.Providers.IAccountManager>();
+            accounts.RegisterUser(login, login + "@example.org", "Иван", "Иванов", "Иванович", "secret", Resolve<IxveTec.Web.IWebApi>().CreateCustomerId());
+            accounts.AuthentificateUser(login, "secret");
+        });
+        return Restart();
+    }
+
     /// <summary>Stops the app and starts it again on the same data folder.</summary>
     public AppSession Restart()
     {
