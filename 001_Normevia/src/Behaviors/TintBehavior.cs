@@ -11,7 +11,13 @@ using mView = Microsoft.Maui.Controls.View;
 
 
 namespace Normevia.Behaviors {
+#if ANDROID
     public class TintBehavior : PlatformBehavior<mView, aView> {
+#else
+    // Off Android, MAUI raises Loaded on views that have no handler, and PlatformBehavior reads the handler of
+    // each loaded view; with no platform view to tint here, the behavior only holds its colour.
+    public class TintBehavior : Behavior<mView> {
+#endif
 
         public static readonly BindableProperty TintColorProperty = BindableProperty.Create(
             propertyName: "TintColor",
@@ -30,6 +36,7 @@ namespace Normevia.Behaviors {
 
         aView _platformView;
 
+#if ANDROID
         protected override void OnAttachedTo(mView bindable, aView platformView) {
             _platformView = platformView;
             ApplyTintColor(this.TintColor);
@@ -38,6 +45,7 @@ namespace Normevia.Behaviors {
         protected override void OnDetachedFrom(mView bindable, aView platformView) {
             _platformView = null;
         }
+#endif
 
         void ApplyTintColor(mColor color) {
             if (_platformView == null) {
