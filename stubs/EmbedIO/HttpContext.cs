@@ -71,6 +71,7 @@ namespace EmbedIO
     internal class HttpResponse : IHttpResponse
     {
         private readonly HttpListenerResponse _response;
+        private string _contentType;
 
         public HttpResponse(HttpListenerResponse response)
         {
@@ -79,7 +80,19 @@ namespace EmbedIO
 
         public int StatusCode { get => _response.StatusCode; set => _response.StatusCode = value; }
         public WebHeaderCollection Headers => _response.Headers;
-        public string ContentType { get => _response.ContentType; set => _response.ContentType = value; }
+
+        /// <summary>
+        /// As EmbedIO's listener does, the header names UTF-8 as the charset of a content type that names none.
+        /// </summary>
+        public string ContentType
+        {
+            get => _contentType;
+            set
+            {
+                _contentType = value;
+                _response.ContentType = value == null || value.Contains("charset=") ? value : value + "; charset=utf-8";
+            }
+        }
         public long ContentLength64 { get => _response.ContentLength64; set => _response.ContentLength64 = value; }
         public Encoding ContentEncoding { get => _response.ContentEncoding; set => _response.ContentEncoding = value; }
         public Stream OutputStream => _response.OutputStream;

@@ -16,6 +16,8 @@ namespace Normevia.ViewModels
 		
 		public override event Action<Uri> OnPageStarted;
 		public override event Action<Uri> OnDocumentLoaded;
+		public override event Action OnSwipeLeft;
+		public override event Action OnSwipeRight;
 		public override Uri Url { get { return _url; } }
 
 		public override void JsOnContentLoadedEvent(Uri url, string title)
@@ -122,6 +124,15 @@ namespace Normevia.ViewModels
 				var response = (DocumentLoadedResponse)arg;
 				if (response.Value.Scheme == "data") return;
 				OnDocumentLoaded?.Invoke(response.Value);
+			}
+
+			if (arg is SwipeLeftResponse)
+			{
+				OnSwipeLeft?.Invoke();
+			}
+			if (arg is SwipeRightResponse)
+			{
+				OnSwipeRight?.Invoke();
 			}
 
 			if (arg is CurrentUrlResponse)

@@ -183,8 +183,9 @@ namespace TinyIoC
     }
 
     /// <summary>
-    /// The container: registrations are singletons unless marked as multi instance, and
-    /// unregistered concrete classes are built on demand through their greediest resolvable constructor.
+    /// The container: registrations of an interface or an abstract class are singletons and those of a
+    /// concrete class are multi instance unless marked otherwise, and unregistered concrete classes are
+    /// built on demand through their greediest resolvable constructor.
     /// </summary>
     public sealed class TinyIoCContainer
     {
@@ -236,7 +237,8 @@ namespace TinyIoC
             where RegisterType : class
             where RegisterImplementation : class, RegisterType
         {
-            return AddRegistration(typeof(RegisterType), new Registration { ImplementationType = typeof(RegisterImplementation) });
+            var registerType = typeof(RegisterType);
+            return AddRegistration(registerType, new Registration { ImplementationType = typeof(RegisterImplementation), MultiInstance = !registerType.IsInterface && !registerType.IsAbstract });
         }
 
         public RegisterOptions Register<RegisterType>()

@@ -56,6 +56,47 @@ public static class TestBooks
         return Write(folder, courseId, entries);
     }
 
+    /// <summary>A V2 book: content.opf with one manifest item and spine entry a page, pages[i] on printed page i+1.</summary>
+    public static string WriteV2(string folder, string courseId, string name, string[] pages, bool unlimited = true)
+    {
+        var config = new
+        {
+            FormatVersion = "2.0",
+            Id = Guid.NewGuid().ToString(),
+            CourseId = courseId,
+            Name = name,
+            Author = "Автор",
+            Description = "Описание",
+            Cover = "cover.png",
+            Version = "1",
+            Type = "book",
+            License = new { IsUnlimitedLicense = unlimited },
+            ContentMap = pages.Select((_, i) => new
+            {
+                ContentId = $"p{i}",
+                SpineIndex = i,
+                ContentType = "Page",
+                TasksInPage = new[] { $"task{i}" },
+                NumberMarkersInPage = new[] { $"{i + 1}" }
+            })
+        };
+        var manifest = string.Concat(pages.Select((_, i) => $"<item id=\"p{i}\" href=\"OEBPS/p{i}.xhtml\" media-type=\"application/xhtml+xml\"/>"));
+        var spine = string.Concat(pages.Select((_, i) => $"<itemref idref=\"p{i}\"/>"));
+        var opf = "<?xml version=\"1.0\" encoding=\"utf-8\"?><package xmlns=\"http://www.idpf.org/2007/opf\" xmlns:dc=\"http://purl.org/dc/elements/1.1/\" version=\"3.0\">"
+            + $"<metadata><dc:title>{name}</dc:title></metadata><manifest>{manifest}</manifest><spine>{spine}</spine></package>";
+        var entries = new Dictionary<string, byte[]>
+        {
+            ["config.json"] = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(config)),
+            ["content.opf"] = Encoding.UTF8.GetBytes(opf),
+            ["__addition/cover.png"] = Png(60, 80),
+        };
+        for (int i = 0; i < pages.Length; i++)
+        {
+            entries[$"OEBPS/p{i}.xhtml"] = Encoding.UTF8.GetBytes(PageHtml($"Страница {i + 1}", pages[i]));
+        }
+        return Write(folder, courseId, entries);
+    }
+
     public static string Write(string folder, string courseId, Dictionary<string, byte[]> entries)
     {
         Directory.CreateDirectory(folder);

@@ -671,7 +671,7 @@ namespace IxveTec.Presenters.Reader.Impl
         
         private void OnContentCachePrepareError(Exception exception)
         {
-            _readerView?.SetContentCachePrepareDialogVisible(false);
+            _executor.InvokeInMainThread(() => _readerView?.SetContentCachePrepareDialogVisible(false));
             HandleErrors(exception);
         }
 
