@@ -35,6 +35,9 @@ namespace Microsoft.Maui
             Current = this;
             IPlatformApplication.Current = this;
             Services = CreateMauiApp().Services;
+            // As the platform does, the application gets a handler with the app's MauiContext, which Controls falls
+            // back on where an element has none (animations among others).
+            Application.Handler = new MauiAppCompatActivity.PlatformHandler(new MauiContext(Services), Application);
             base.OnCreate();
         }
     }
@@ -78,10 +81,10 @@ namespace Microsoft.Maui
             MauiWindow.Destroying();
         }
 
-        // A handler with no platform view behind it, for the window and for a NavigationPage put in it: it carries the
-        // MauiContext that Controls looks up through the window, and finishes stack navigation at once, as the
+        // A handler with no platform view behind it, for the application, the window and a NavigationPage put in it: it
+        // carries the MauiContext that Controls looks up, and finishes stack navigation at once, as the
         // platform's navigation handler does when its transition is over (NavigationPage raises Pushed and Popped then).
-        sealed class PlatformHandler : IViewHandler
+        internal sealed class PlatformHandler : IViewHandler
         {
             public PlatformHandler(IMauiContext mauiContext, IElement view)
             {

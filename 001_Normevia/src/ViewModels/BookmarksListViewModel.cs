@@ -38,7 +38,7 @@ namespace Normevia.ViewModels
 
 		private void UpdateToolbarActions()
 		{
-			ToolbarActionState = BookmarksListItems.Any(x => x.IsDeleteButtonVisible) ? BaseActionToolbarState.delete : BaseActionToolbarState.cancel;
+			ToolbarActionState = BookmarksListItems.Any(x => x.IsDeleteButtonVisible) ? BaseActionToolbarState.cancel : BaseActionToolbarState.delete;
 		}
 
 		protected override void OnToolbarPrimaryAction(BaseActionToolbarState state)

@@ -14,6 +14,7 @@ namespace IxveTec.Handlers
         private ILog Log;
         private IAppDatabase AppDatabase;
         private IWebApiMoodle WebApi;
+        private readonly object DispatchLock = new object();
 
         public StatisticsHandler(ILog log, IAppDatabase appDatabase, IWebApiMoodle webApi)
         {
@@ -24,6 +25,8 @@ namespace IxveTec.Handlers
 
         public void DispatchStatistics()
         {
+            // One dispatch at a time: two at once would both send the entries that neither has removed yet.
+            lock (DispatchLock)
             try
             {
                 foreach (var item in AppDatabase.GetDataFromCollection<UserTaskStaticstics>())

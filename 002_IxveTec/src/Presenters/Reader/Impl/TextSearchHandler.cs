@@ -46,7 +46,7 @@ namespace IxveTec.Presenters.Reader.Impl
                 return;
             }
             List<int> valiants = Parent.Book?.GetLinkedValiantsIndexes(Parent.CurrentSpineIndex, Parent.ScreenOrientationVariant) ?? new List<int>();
-            int startSearchIndex = valiants.Count == 0 ? 0 : valiants.FirstOrDefault() + 1;
+            int startSearchIndex = valiants.Count == 0 ? 0 : valiants.FirstOrDefault();
             Parent._bookTextSearchService.StartSearch(startSearchIndex, SearchText, Parent.ScreenOrientationVariant, TextSearchDirectionEnum.forwardFromNext);
         }
 
@@ -57,7 +57,7 @@ namespace IxveTec.Presenters.Reader.Impl
                 return;
             }
             List<int> valiants = Parent.Book?.GetLinkedValiantsIndexes(Parent.CurrentSpineIndex, Parent.ScreenOrientationVariant) ?? new List<int>();
-            int startSearchIndex = valiants.Count == 0 ? 0 : valiants.LastOrDefault() - 1;
+            int startSearchIndex = valiants.Count == 0 ? 0 : valiants.LastOrDefault();
             Parent._bookTextSearchService.StartSearch(startSearchIndex, SearchText, Parent.ScreenOrientationVariant, TextSearchDirectionEnum.backwardFromPrevious);
         }
 

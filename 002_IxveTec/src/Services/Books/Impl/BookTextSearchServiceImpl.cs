@@ -90,7 +90,7 @@ namespace IxveTec.Services.Books.Impl
                     break;
             }
 
-            startIndex = ((startIndex < 0) || startIndex >= Book.NavigationItemsCount ? 0 : startIndex);
+            startIndex = startIndex < 0 ? Math.Max(0, Book.NavigationItemsCount - 1) : startIndex >= Book.NavigationItemsCount ? 0 : startIndex;
 
             int index = startIndex;
 
