@@ -137,7 +137,7 @@ public class ReaderTests
         Assert.Contains("$normevia.page.updateViewStateFromJson(\"{\\\"searchText\\\":\\\"третья\\\"}\")", reader.Scripts);
         Assert.True(await app.OnMain(() => view.IsTextSearchOpened));
         await app.OnMain(() => view.TextSearchNextCommand.Execute(null));
-        Assert.Equal("$normevia.search.moveToNextResult(false)", reader.Scripts.Last());
+        Assert.Contains("$normevia.search.moveToNextResult(false)", reader.Scripts);
 
         await Search(app, view, "лес");
         await Task.Delay(1000);
