@@ -1,5 +1,4 @@
 #nullable disable
-using Microsoft.Extensions.DependencyInjection;
 using Normevia.Utils;
 using Normevia.ViewModels;
 

@@ -1,4 +1,3 @@
-using IxveTec.Models.Data;
 using IxveTec.Models.Database.AppDatabase;
 using System.Collections.Generic;
 

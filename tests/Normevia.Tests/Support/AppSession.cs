@@ -44,6 +44,8 @@ public sealed class AppSession : IDisposable
 
     public string DataFolder { get; }
 
+    private readonly DateTime _startedOn = DateTime.Now;
+
     public AppSession(string dataFolder = null)
     {
         _ = Server.Value;
@@ -82,6 +84,12 @@ public sealed class AppSession : IDisposable
     public async Task<AppSession> LogInNewUser()
     {
         var login = "user" + Guid.NewGuid().ToString("N")[..8];
+        // The book downloader polls once a while after the activity starts; finding no download, it reports itself
+        // finished, which for a logged-in user starts the book indexer. Posted after the restart, the poll of this
+        // session would index into the same data alongside the next session's indexer: let it pass while no one is
+        // logged in.
+        var pollDone = _startedOn.AddMilliseconds(2 * Normevia.Services.Background.Impl.BookDownloaderService.DEFAULT_REFRESH_TIMEOUT_MS);
+        if (pollDone > DateTime.Now) await Task.Delay(pollDone - DateTime.Now);
         await Task.Run(() =>
         {
             var accounts = Resolve<IxveTec.Providers.IAccountManager>();

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Reactive.Linq;
 using IxveTec.Mappers.Database;
-using IxveTec.Models.Database.AppDatabase;
 using IxveTec.Repositories;
 
 namespace IxveTec.Interactors.Briefcase;

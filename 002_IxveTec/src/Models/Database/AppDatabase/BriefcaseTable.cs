@@ -1,6 +1,4 @@
-using IxveTec.Repositories;
 using SQLite;
-using SQLiteNetExtensions.Attributes;
 
 namespace IxveTec.Models.Database.AppDatabase
 {

@@ -1,13 +1,11 @@
 #nullable enable
 using IxveTec.Configuration;
-using IxveTec.Interactors.Briefcase;
 using IxveTec.Models.Data;
 using IxveTec.Models.Presenters.BookList;
 using IxveTec.Providers;
 using IxveTec.Services.Background;
 using IxveTec.Services.Platform;
 using IxveTec.Services.Utils;
-using IxveTec.Views.BookList;
 using System.Collections.Generic;
 using System.Linq;
 
