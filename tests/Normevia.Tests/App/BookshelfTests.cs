@@ -97,6 +97,7 @@ public class BookshelfTests
         var id = "fav" + NewId();
         using var app = await StartWithStoredBook(id);
         var vm = await ShelfWith(app, id);
+        await Settle(app, vm);
 
         await ChooseMenu(app, vm, MenuFavorites);
         await app.WaitFor(() => Item(vm, id).IsMarkBookButtonVisible);
@@ -133,6 +134,16 @@ public class BookshelfTests
         var vm = (BasicBookListViewModel)page.BindingContext;
         await app.WaitFor(() => courseIds.All(id => vm.BookListItems.Any(x => x.CourseId == id)));
         return vm;
+    }
+
+    /// <summary>
+    /// Waits until the list is rebuilt no more on its own (after the downloader's first poll and the indexing it
+    /// starts), so that a tap meets the items, and their states, it was aimed at.
+    /// </summary>
+    internal static async Task Settle(AppSession app, BasicBookListViewModel vm)
+    {
+        await app.WaitForFirstDownloaderPoll();
+        await app.WaitFor(() => !vm.IsListRefreshing);
     }
 
     internal static UIListItem Item(BasicBookListViewModel vm, string courseId) => vm.BookListItems.Single(x => x.CourseId == courseId);

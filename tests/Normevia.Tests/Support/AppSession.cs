@@ -84,12 +84,9 @@ public sealed class AppSession : IDisposable
     public async Task<AppSession> LogInNewUser()
     {
         var login = "user" + Guid.NewGuid().ToString("N")[..8];
-        // The book downloader polls once a while after the activity starts; finding no download, it reports itself
-        // finished, which for a logged-in user starts the book indexer. Posted after the restart, the poll of this
-        // session would index into the same data alongside the next session's indexer: let it pass while no one is
-        // logged in.
-        var pollDone = _startedOn.AddMilliseconds(2 * Normevia.Services.Background.Impl.BookDownloaderService.DEFAULT_REFRESH_TIMEOUT_MS);
-        if (pollDone > DateTime.Now) await Task.Delay(pollDone - DateTime.Now);
+        // Posted after the restart, this session's first downloader poll would start a second indexer on the same data
+        // alongside the next session's own: let it pass while no one is logged in.
+        await WaitForFirstDownloaderPoll();
         await Task.Run(() =>
         {
             var accounts = Resolve<IxveTec.Providers.IAccountManager>();
@@ -97,6 +94,16 @@ public sealed class AppSession : IDisposable
             accounts.AuthentificateUser(login, "secret");
         });
         return Restart();
+    }
+
+    /// <summary>
+    /// Waits until the book downloader's first poll after the start has passed: finding no download, it reports itself
+    /// finished, which for a logged-in user runs the book indexer once more and so rebuilds the book list.
+    /// </summary>
+    public async Task WaitForFirstDownloaderPoll()
+    {
+        var done = _startedOn.AddMilliseconds(2 * Normevia.Services.Background.Impl.BookDownloaderService.DEFAULT_REFRESH_TIMEOUT_MS);
+        if (done > DateTime.Now) await Task.Delay(done - DateTime.Now);
     }
 
     /// <summary>Stops the app and starts it again on the same data folder.</summary>
