@@ -287,7 +287,11 @@ namespace Android.App
                 {
                     download.Cancel.Cancel();
                     _downloads.Remove(download);
-                    File.Delete(download.LocalPath);
+
+                    if (File.Exists(download.LocalPath))
+                    {
+                        File.Delete(download.LocalPath);
+                    }
                 }
 
                 return removed.Count;
@@ -342,7 +346,7 @@ namespace Android.App
             }
             finally
             {
-                if (token.IsCancellationRequested)
+                if (token.IsCancellationRequested && File.Exists(download.LocalPath))
                 {
                     File.Delete(download.LocalPath);
                 }

@@ -1,5 +1,6 @@
 // Stands in for Android.Widget: widgets are plain objects holding their values, and a toast is written to the console.
 using System;
+using System.Collections.Generic;
 using Android.Content;
 using Android.Graphics;
 using Android.Views;
@@ -74,8 +75,16 @@ namespace Android.Widget
             return new Toast(text);
         }
 
+        // The text of every toast shown so far, newest last.
+        public static List<string> Shown { get; } = new List<string>();
+
         public void Show()
         {
+            lock (Shown)
+            {
+                Shown.Add(_text);
+            }
+
             Console.WriteLine($"Toast: {_text}");
         }
     }
