@@ -108,6 +108,7 @@ public class BookshelfTests
         await app.WaitForPage<BriefcaseView>();
         var briefcase = (BriefcaseViewModel)app.Host.FrontPage.BindingContext;
         await app.WaitFor(() => briefcase.BookListItems.Any(x => x.CourseId == id));
+        await Settle(app, briefcase);
 
         await ChooseMenu(app, briefcase, MenuRemove);
         await app.WaitFor(() => Item(briefcase, id).IsDeleteButtonVisible);
