@@ -109,8 +109,8 @@ public class AccountsTests
         using var first = new AppSession();
         await first.WaitForPage<WelcomeView>();
         using var app = await first.LogInNewUser();
-        var shell = (AppShell)await app.OnMain(() => Application.Current.Windows[0].Page);
         await app.WaitForPage<BookshelfView>();
+        var shell = (AppShell)await app.OnMain(() => Application.Current.Windows[0].Page);
 
         await app.OnMain(() => ((IShellController)shell).OnFlyoutItemSelected(shell.Items.SelectMany(x => x.Items).SelectMany(x => x.Items).Single(x => x.Route == "UserProfileView")));
         var profile = await app.WaitForPage<UserProfileView>();
