@@ -27,12 +27,12 @@ public class StatisticsTests
 
         var task = $"email={email}&testid={courseId}-task&cid=&percent=80";
         var pageView = $"action=setView&email={email}&epubid={courseId}-page";
-        await app.WaitFor(() => Received(task) > 0 && Received(pageView) > 0);
+        // Entries are removed once the portal has answered: sent and removed are both awaited.
+        var database = app.Resolve<IAppDatabase>();
+        await app.WaitFor(() => Received(task) > 0 && Received(pageView) > 0
+            && !database.GetDataFromCollection<UserTaskStaticstics>().Any() && !database.GetDataFromCollection<CoursePageViewStatistics>().Any());
         await Task.Delay(500);
         Assert.Equal((1, 1), (Received(task), Received(pageView)));
-        var database = app.Resolve<IAppDatabase>();
-        Assert.Empty(database.GetDataFromCollection<UserTaskStaticstics>());
-        Assert.Empty(database.GetDataFromCollection<CoursePageViewStatistics>());
     }
 
     [Fact]
@@ -44,7 +44,8 @@ public class StatisticsTests
 
         using var app = first.Restart();
 
-        await app.WaitFor(() => Received($"email=ivan@example.org&testid={testId}&cid=7&grade=4") == 1);
-        Assert.Empty(app.Resolve<IAppDatabase>().GetDataFromCollection<UserTaskStaticstics>());
+        // The entry is removed once the portal has answered, so both are awaited.
+        await app.WaitFor(() => !app.Resolve<IAppDatabase>().GetDataFromCollection<UserTaskStaticstics>().Any());
+        Assert.Equal(1, Received($"email=ivan@example.org&testid={testId}&cid=7&grade=4"));
     }
 }
