@@ -270,7 +270,7 @@ namespace IxveTec.Web
                 foreach (var pair in parameters)
                 {
                     builder.Append("&");
-                    builder.Append($"{pair.Key}={pair.Value}");
+                    builder.Append($"{pair.Key}={Uri.EscapeDataString(pair.Value ?? "")}");
                 }
             return builder.ToString().TrimStart(new char[] { '&' });
         }
@@ -287,7 +287,7 @@ namespace IxveTec.Web
                 var responses = (HttpWebResponse)webException.Response;
                 var contentTypes = responses.Headers.GetValues("Content-Type");
 
-                if (contentTypes != null && contentTypes.Contains("application/json"))
+                if (contentTypes != null && contentTypes.Any(x => x.StartsWith("application/json")))
                     using (var stream = new StreamReader(responses.GetResponseStream()))
                         return GetResultFromJson<object>(stream.ReadToEnd());
             }

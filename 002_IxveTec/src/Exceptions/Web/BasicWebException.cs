@@ -18,10 +18,12 @@ namespace IxveTec.Exceptions.Web
             Type = GetType().Name;
         }
 
-        public BasicWebException(BasicWebException e)
+        public BasicWebException(BasicWebException e) : base(e.Message)
         {
             Description = e.Description;
             Type = e.GetType().Name;
+            Code = e.Code;
+            WebServerErrors = e.WebServerErrors;
         }
         public BasicWebException(HttpStatusCode code, string text, string description = null) : base(text)
         {
