@@ -59,20 +59,34 @@ public class ReaderTests
         Assert.Equal("/OEBPS/p0.xhtml", reader.Urls[0].AbsolutePath);
         await app.WaitFor(() => view.PageCounterText == "1 (3)");
 
-        async Task GoToPage(string number)
-        {
-            await app.OnMain(() => view.MoreButtonCommand.Execute(null));
-            await app.OnMain(() => view.OverlayContextMenuItemselectedCommand.Execute(view.OverlayContextMenuItems[2]));
-            await app.WaitFor(() => view.IsOverlayTextInputDialogVisible);
-            await app.OnMain(() => { view.OverlayTextInputDialogValue = number; view.OverlayDialogTapPositiveCommand.Execute(null); });
-        }
-
-        await GoToPage("99");
-        await GoToPage("3");
+        await GoToPage(app, view, "99");
+        await GoToPage(app, view, "3");
         await reader.Load(app, 2);
         Assert.Equal("/OEBPS/p2.xhtml", reader.Urls[1].AbsolutePath);
         await app.WaitFor(() => view.PageCounterText == "3 (3)");
         Assert.Contains("$normevia.page.updateViewStateFromJson(\"{\\\"printedPageNumber\\\":\\\"3\\\"}\")", reader.Scripts);
+    }
+
+    [Fact]
+    public async Task AV2BookWhoseFirstPageComesAgainAtTheEndGoesToAPrintedPage()
+    {
+        var courseId = NewCourseId();
+        using var app = await StartWithBook(folder => TestBooks.WriteV2(folder, courseId, "Книга", Pages[..2], spineOrder: new[] { 0, 1, 0 }));
+        var reader = await OpenFromShelf(app, courseId);
+        await reader.Load(app, 1);
+
+        await GoToPage(app, reader.View, "2");
+        await reader.Load(app, 2);
+        Assert.Equal("/OEBPS/p1.xhtml", reader.Urls[1].AbsolutePath);
+        await app.WaitFor(() => reader.View.PageCounterText == "2 (3)");
+    }
+
+    static async Task GoToPage(AppSession app, ReaderViewModel view, string number)
+    {
+        await app.OnMain(() => view.MoreButtonCommand.Execute(null));
+        await app.OnMain(() => view.OverlayContextMenuItemselectedCommand.Execute(view.OverlayContextMenuItems[2]));
+        await app.WaitFor(() => view.IsOverlayTextInputDialogVisible);
+        await app.OnMain(() => { view.OverlayTextInputDialogValue = number; view.OverlayDialogTapPositiveCommand.Execute(null); });
     }
 
     [Fact]

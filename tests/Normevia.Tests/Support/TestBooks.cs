@@ -56,8 +56,11 @@ public static class TestBooks
         return Write(folder, courseId, entries);
     }
 
-    /// <summary>A V2 book: content.opf with one manifest item and spine entry a page, pages[i] on printed page i+1.</summary>
-    public static string WriteV2(string folder, string courseId, string name, string[] pages, bool unlimited = true)
+    /// <summary>
+    /// A V2 book: content.opf with one manifest item and spine entry a page; the config's content map puts
+    /// pages[spineOrder[i]] (by default pages[i]) at spine position i, on printed page i+1.
+    /// </summary>
+    public static string WriteV2(string folder, string courseId, string name, string[] pages, bool unlimited = true, int[] spineOrder = null)
     {
         var config = new
         {
@@ -71,9 +74,9 @@ public static class TestBooks
             Version = "1",
             Type = "book",
             License = new { IsUnlimitedLicense = unlimited },
-            ContentMap = pages.Select((_, i) => new
+            ContentMap = (spineOrder ?? Enumerable.Range(0, pages.Length).ToArray()).Select((page, i) => new
             {
-                ContentId = $"p{i}",
+                ContentId = $"p{page}",
                 SpineIndex = i,
                 ContentType = "Page",
                 TasksInPage = new[] { $"task{i}" },

@@ -38,10 +38,10 @@ namespace IxveTec.Models.Data.Books
         int FindSpineIndexByConditionWithConfig(Func<BookConfigModel.MapItem, bool> predicate)
         {
             // Keys each navigation item by its first variant's content id, or an empty string when
-            // it has none; ToDictionary throws ArgumentException if two items share a key.
-            var variantsMap = NavigationMap.Value.ToDictionary(
-                x => x.Variants.FirstOrDefault()?.ContentItemId ?? "",
-                y => y
+            // it has none; when two items share a key, the first (lowest spine index) is kept.
+            var variantsMap = NavigationMap.Value.GroupBy(x => x.Variants.FirstOrDefault()?.ContentItemId ?? "").ToDictionary(
+                x => x.Key,
+                y => y.First()
             );
 
             // Walks the content map in its own order, not spine order; the first entry that
