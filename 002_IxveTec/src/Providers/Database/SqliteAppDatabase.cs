@@ -77,7 +77,8 @@ namespace IxveTec.Providers.Database
                 {
                     connection.BeginTransaction();
                     var wrp = connection.Table<ValueStorageWrapper>().Where(item => item.Key == key).FirstOrDefault();
-                    connection.Delete(wrp);
+                    if (wrp != null)
+                        connection.Delete(wrp);
                     connection.Commit();
                 }
                 catch (Exception ex)
