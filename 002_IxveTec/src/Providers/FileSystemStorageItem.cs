@@ -20,7 +20,7 @@ namespace IxveTec.Providers
             newName = newName + (newName.IndexOf(".") >= 0 ? "" : ".entry");
 
             string newFullName = Path.Combine(Path.GetDirectoryName(FullName), newName);
-            if (File.Exists(newFullName))
+            if (File.Exists(newFullName) && newFullName != FullName)
             {
                 File.Delete(newFullName);
             }
