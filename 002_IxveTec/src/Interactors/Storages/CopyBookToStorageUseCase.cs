@@ -89,7 +89,7 @@ namespace IxveTec.Interactors.Storages
                                         // Выдаем данные о процессе в приложение
                                         observer.OnNext(new Result(total: total, current: current));
 
-                                    } while (read == buffer.Length);
+                                    } while (read > 0);
                                 }
                             }
                         }
