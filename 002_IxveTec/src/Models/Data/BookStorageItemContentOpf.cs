@@ -51,7 +51,7 @@ namespace IxveTec.Models.Data
                 });
             }
             var metadata = doc.SelectSingleNode("/*[local-name() = 'package']/*[local-name() = 'metadata']");
-            result.Title = metadata["dc:title"].InnerText;
+            result.Title = metadata?.SelectSingleNode("*[local-name() = 'title']")?.InnerText;
             return result;
         }
     }

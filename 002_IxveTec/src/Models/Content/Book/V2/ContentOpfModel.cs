@@ -91,7 +91,7 @@ namespace IxveTec.Models.Content.Book.V2
 
             var metadataNode = doc.SelectSingleNode("/*[local-name() = 'package']/*[local-name() = 'metadata']");
 
-            model.Title = metadataNode["dc:title"].InnerText;
+            model.Title = metadataNode?.SelectSingleNode("*[local-name() = 'title']")?.InnerText;
 
             return model;
         }
