@@ -166,7 +166,7 @@ namespace IxveTec
             catch (Exception ex)
             {
                 OnInitializationError?.Invoke(ex);
-                throw ex;
+                throw;
             }
             finally
             {

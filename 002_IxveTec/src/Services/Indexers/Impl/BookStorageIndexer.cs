@@ -99,7 +99,7 @@ namespace IxveTec.Services.Indexers.Impl
 
             Parallel.ForEach(filesItems, parallelOptions, fileItem =>
             {
-                OnProgress?.Invoke(new IndexServiceOnProgressEventArgs(filesItems.Count, ++processingCounter, fileItem.Name));
+                OnProgress?.Invoke(new IndexServiceOnProgressEventArgs(filesItems.Count, Interlocked.Increment(ref processingCounter), fileItem.Name));
                 cancellationToken.ThrowIfCancellationRequested();
 
                 var exists = repositoryItems.Exists(x => x.BookFileName == fileItem.Name);
