@@ -1,6 +1,6 @@
 // Stands in for Android.Content and Android.Content.PM: a context's folders lie in the host's data folder, shared
 // preferences are kept in a JSON file there, the content resolver opens and deletes the files that the download manager
-// stand-in hands out, and the package manager knows the downloads provider (enabled).
+// stand-in hands out, and the package manager knows the downloads provider (enabled, unless taken off the device).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -241,9 +241,12 @@ namespace Android.Content.PM
     {
         const string DownloadsProvider = "com.android.providers.downloads";
 
+        // Whether the downloads provider is on the device (or visible to the app); a test may take it off.
+        public static bool DownloadsProviderInstalled { get; set; } = true;
+
         public ApplicationInfo GetApplicationInfo(string packageName, int flags)
         {
-            if (packageName != DownloadsProvider)
+            if (packageName != DownloadsProvider || !DownloadsProviderInstalled)
             {
                 throw new NameNotFoundException(packageName);
             }

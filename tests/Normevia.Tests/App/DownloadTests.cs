@@ -1,8 +1,10 @@
 using System.Resources;
+using Android.Content.PM;
 using Android.Widget;
 using IxveTec.Configuration;
 using IxveTec.Models.Database.BookList;
 using IxveTec.Repositories;
+using IxveTec.Services.Background;
 using Normevia.Tests.Support;
 using static Normevia.Tests.App.BookshelfTests;
 
@@ -45,6 +47,51 @@ public class DownloadTests
         await app.WaitFor(() => Toast.Shown.Skip(toasts).Contains(error));
         await app.WaitFor(() => !vm.IsListRefreshing && vm.BookListItems.All(x => x.CourseId != id || !x.IsInBookStorage));
         Assert.Empty(FilesIn(StoragePath(app), $"*{id}*"));
+    }
+
+    [Fact]
+    public async Task AFailingDownloadReportsTheErrorForItsBook()
+    {
+        var id = "err" + NewId();
+        var file = TestBooks.WriteV3(AppSession.BooksFolder, id, "Ошибка " + id, new[] { "a" });
+        using var app = await new AppSession().LogInNewUser();
+        var vm = await ShelfWith(app, id);
+        await Settle(app, vm);
+        File.Delete(file);
+        var downloader = app.Resolve<BookDownloaderBackgroundServiceHandler>();
+        var errors = new List<string>();
+        downloader.OnError += (courseId, _) => errors.Add(courseId);
+
+        await Tap(app, id);
+        // The main thread is busy, as a device's often is, until the downloader is done with the failed download.
+        await app.OnMain(() => SpinWait.SpinUntil(() => !downloader.IsRuning, 20000));
+
+        await app.WaitFor(() => errors.Count > 0);
+        Assert.Equal(id, await app.OnMain(() => errors[0]));
+    }
+
+    [Fact]
+    public async Task WithoutTheDownloadsProviderATapSaysTheServiceIsOff()
+    {
+        var id = "off" + NewId();
+        TestBooks.WriteV3(AppSession.BooksFolder, id, "Без загрузчика " + id, new[] { "a" });
+        using var app = await new AppSession().LogInNewUser();
+        var vm = await ShelfWith(app, id);
+        await Settle(app, vm);
+        var error = new ResourceManager("Normevia.Resources.Strings", typeof(GalteVia.MAUI.App).Assembly).GetString("ErrorBookDownloadServiceDeactivated");
+        var toasts = Toast.Shown.Count;
+        PackageManager.DownloadsProviderInstalled = false;
+        try
+        {
+            await Tap(app, id);
+
+            await app.WaitFor(() => Toast.Shown.Skip(toasts).Contains(error));
+            Assert.False(await app.OnMain(() => Item(vm, id).IsPlannedForDownload));
+        }
+        finally
+        {
+            PackageManager.DownloadsProviderInstalled = true;
+        }
     }
 
     [Fact]

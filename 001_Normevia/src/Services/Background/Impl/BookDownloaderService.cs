@@ -73,7 +73,19 @@ namespace Normevia.Services.Background.Impl
             => _context.GetSystemService(Context.DownloadService) as ADownloadManager;
 
         private ApplicationInfo ADownloaderInfo
-            => _context.PackageManager.GetApplicationInfo(ANDROID_DOWNLOAD_MANAGER_PACKAGE_ID, 0);
+        {
+            get
+            {
+                try
+                {
+                    return _context.PackageManager.GetApplicationInfo(ANDROID_DOWNLOAD_MANAGER_PACKAGE_ID, 0);
+                }
+                catch (PackageManager.NameNotFoundException)
+                {
+                    return null;
+                }
+            }
+        }
 
         private bool IsADownloaderEnabled => ADownloaderInfo?.Enabled ?? false;
 
@@ -376,12 +388,13 @@ namespace Normevia.Services.Background.Impl
             else
                 errorText = Strings.ErrorBookDownloadCommon;
 
+            var courseId = SavedCourseId;
             MainThread.BeginInvokeOnMainThread(() =>
             {
                 var t = AWidget.Toast.MakeText(_context, errorText, AWidget.ToastLength.Long);
                 t.Show();
 
-                SetError(SavedCourseId, new Exception());
+                SetError(courseId, new Exception());
             });
         }
 
