@@ -37,8 +37,8 @@ namespace Normevia.Services.Background.Impl
 
         public string LocalUri { get; set; }
 
-        public int TotalBytes { get; set; }
-        public int CurrentBytes { get; set; }
+        public long TotalBytes { get; set; }
+        public long CurrentBytes { get; set; }
 
         public AApp.DownloadStatus Status { get; set; }
         public AApp.DownloadError Reason { get; set; }
@@ -122,24 +122,24 @@ namespace Normevia.Services.Background.Impl
             }
         }
 
-        private int SavedCurrentBytes
+        private long SavedCurrentBytes
         {
-            get => DownloadPrefs.GetInt(KEY_SAVED_DOWNLOAD_CURRENT_BYTES, -1);
+            get => DownloadPrefs.GetLong(KEY_SAVED_DOWNLOAD_CURRENT_BYTES, -1);
             set
             {
                 using var editor = DownloadPrefs.Edit();
-                editor.PutInt(KEY_SAVED_DOWNLOAD_CURRENT_BYTES, value);
+                editor.PutLong(KEY_SAVED_DOWNLOAD_CURRENT_BYTES, value);
                 editor.Apply();
             }
         }
 
-        private int SavedTotalBytes
+        private long SavedTotalBytes
         {
-            get => DownloadPrefs.GetInt(KEY_SAVED_DOWNLOAD_TOTAL_BYTES, -1);
+            get => DownloadPrefs.GetLong(KEY_SAVED_DOWNLOAD_TOTAL_BYTES, -1);
             set
             {
                 using var editor = DownloadPrefs.Edit();
-                editor.PutInt(KEY_SAVED_DOWNLOAD_TOTAL_BYTES, value);
+                editor.PutLong(KEY_SAVED_DOWNLOAD_TOTAL_BYTES, value);
                 editor.Apply();
             }
         }
@@ -180,8 +180,8 @@ namespace Normevia.Services.Background.Impl
                 Uri = cursor.GetString(cursor.GetColumnIndex(ADownloadManager.ColumnUri)),
                 LocalUri = cursor.GetString(cursor.GetColumnIndex(ADownloadManager.ColumnLocalUri)),
 
-                TotalBytes = cursor.GetInt(cursor.GetColumnIndex(ADownloadManager.ColumnTotalSizeBytes)),
-                CurrentBytes = cursor.GetInt(cursor.GetColumnIndex(ADownloadManager.ColumnBytesDownloadedSoFar)),
+                TotalBytes = cursor.GetLong(cursor.GetColumnIndex(ADownloadManager.ColumnTotalSizeBytes)),
+                CurrentBytes = cursor.GetLong(cursor.GetColumnIndex(ADownloadManager.ColumnBytesDownloadedSoFar)),
 
                 Status = (AApp.DownloadStatus)cursor.GetInt(cursor.GetColumnIndex(ADownloadManager.ColumnStatus)),
                 Reason = (AApp.DownloadError)cursor.GetInt(cursor.GetColumnIndex(ADownloadManager.ColumnReason)),
@@ -421,7 +421,7 @@ namespace Normevia.Services.Background.Impl
             OnDownloadProgress(item.Id, item.CurrentBytes, item.TotalBytes);
         }
 
-        private void OnDownloadProgress (long id, int currentBytes, int totalBytes)
+        private void OnDownloadProgress (long id, long currentBytes, long totalBytes)
         {
             MainThread.BeginInvokeOnMainThread(() =>
             {
@@ -458,7 +458,7 @@ namespace Normevia.Services.Background.Impl
                     var t = AWidget.Toast.MakeText(_context, Strings.ErrorBookDownloadServiceDeactivated, AWidget.ToastLength.Long);
                     t.Show();
 
-                    SetError(SavedCourseId, new Exception());
+                    SetError(courseId, new Exception());
                 });
                 return;
             }
@@ -496,6 +496,7 @@ namespace Normevia.Services.Background.Impl
             catch (Exception e)
             {
                 _log.Error(e.Message);
+                SetDownloadFailedStatus(AApp.DownloadError.Unknown);
             }
             finally
             {
