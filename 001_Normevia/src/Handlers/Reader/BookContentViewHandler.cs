@@ -85,7 +85,7 @@ public class BookContentViewHandler : ViewHandler<BookContentView, ContentWebVie
 
     private void HandleSetHtmlRequest(SetHtmlRequest value)
     {
-        PlatformView?.WebView?.LoadData(value.Value, "text/html", "UTF-8");
+        PlatformView?.WebView?.LoadData(System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(value.Value ?? "")), "text/html; charset=utf-8", "base64");
     }
 
     private void HandleSetZoomRequest(SetZoomRequest value)
@@ -104,7 +104,8 @@ public class BookContentViewHandler : ViewHandler<BookContentView, ContentWebVie
 
     private void HandleCurrentUrlRequest(CurrentUrlRequest a)
     {
-        _viewModel?.Response.OnNext(new CurrentUrlResponse() { Value = new Uri(PlatformView?.WebView?.Url ?? "") });
+        var url = PlatformView?.WebView?.Url;
+        _viewModel?.Response.OnNext(new CurrentUrlResponse() { Value = string.IsNullOrEmpty(url) ? null : new Uri(url) });
     }
 
     private void HandleCurrentTitleRequest(CurrentTitleRequest a)
@@ -131,7 +132,7 @@ public class BookContentViewHandler : ViewHandler<BookContentView, ContentWebVie
     {
         try
         {
-            ((ICustomControl)VirtualView)?.Connected();
+            ((ICustomControl)VirtualView)?.Disconnected();
 
             UnbindViewModel();
 
