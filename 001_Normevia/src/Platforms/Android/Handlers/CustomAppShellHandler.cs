@@ -34,6 +34,7 @@ class CustomToolbarAppearanceTracker : IShellToolbarAppearanceTracker
     public void SetAppearance(Toolbar toolbar, IShellToolbarTracker toolbarTracker, Microsoft.Maui.Controls.ShellAppearance appearance)
     {
         _appearance = appearance;
+        toolbar.LayoutChange -= Toolbar_LayoutChange;
         toolbar.LayoutChange += Toolbar_LayoutChange;
     }
 

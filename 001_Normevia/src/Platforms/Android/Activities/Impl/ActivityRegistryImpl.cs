@@ -60,6 +60,7 @@ internal class ActivityRegistryImpl : Java.Lang.Object,
         {
             lock (ActivityRegistry)
             {
+                ActivityRegistry.RemoveAll(x => x.Activity == null);
                 var foundItem = ActivityRegistry
                     .Where(x => x.ActivityHash.GetValueOrDefault(-1) == activity.GetHashCode())
                     .FirstOrDefault();
