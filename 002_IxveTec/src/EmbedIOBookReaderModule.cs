@@ -246,15 +246,18 @@ internal class EmbedIOBookReaderModule : WebModuleBase
                    {
                    }
                }
-               // Copies in 4096-byte chunks until Read returns 0. Both the connection token and
-               // the per-path token are checked after each chunk, so a disconnect or a newer
-               // request for the same path ends the copy by throwing.
+               // Copies in 4096-byte chunks until Read returns 0, or until the range's last byte
+               // on a seekable stream. Both the connection token and the per-path token are
+               // checked after each chunk, so a disconnect or a newer request for the same path
+               // ends the copy by throwing.
                var bufferSize = 0;
                var buffer = new byte[BUFFER_SIZE];
+               var remained = range != null && stream.CanSeek ? range.Item2 - range.Item1 + 1 : long.MaxValue;
 
                do
                {
-                   bufferSize = stream.Read(buffer, 0, buffer.Length);
+                   bufferSize = stream.Read(buffer, 0, (int)Math.Min(buffer.Length, remained));
+                   remained -= bufferSize;
                    context.Response.OutputStream.Write(buffer, 0, bufferSize);
                    context.CancellationToken.ThrowIfCancellationRequested();
                    cancellationToken.ThrowIfCancellationRequested();

@@ -1,3 +1,6 @@
+using System.IO.Compression;
+using System.Net.Sockets;
+using System.Text;
 using Microsoft.Maui.Controls;
 using Normevia.Tests.Support;
 using Normevia.ViewModels;
@@ -111,6 +114,31 @@ public class ReaderTests
         await app.OnMain(() => reader.View.OverlayDialogTapNegativeCommand.Execute(null));
         await app.WaitForPage<BookshelfView>();
         Assert.Empty(reader.Urls);
+    }
+
+    [Fact]
+    public async Task ARangeOfAMediaFileIsServedAsThoseBytesAlone()
+    {
+        var courseId = NewCourseId();
+        var clip = Enumerable.Range(0, 10000).Select(i => (byte)i).ToArray();
+        using var app = await StartWithBook(folder =>
+        {
+            using var zip = ZipFile.Open(TestBooks.WriteV3(folder, courseId, "Книга", Pages), ZipArchiveMode.Update);
+            using var entry = zip.CreateEntry("OEBPS/clip.mp4").Open();
+            entry.Write(clip);
+        });
+        var reader = await OpenFromShelf(app, courseId);
+        await reader.Load(app, 1);
+
+        // Read off the socket, so that whatever is written past the declared length shows too.
+        using var tcp = new TcpClient("127.0.0.1", reader.Urls[0].Port);
+        tcp.GetStream().Write(Encoding.ASCII.GetBytes($"GET /OEBPS/clip.mp4 HTTP/1.1\r\nHost: localhost:{reader.Urls[0].Port}\r\nRange: bytes=0-1023\r\nConnection: close\r\n\r\n"));
+        var reply = new MemoryStream();
+        await tcp.GetStream().CopyToAsync(reply);
+        var text = Encoding.Latin1.GetString(reply.ToArray());
+        Assert.StartsWith("HTTP/1.1 206", text);
+        Assert.Contains("Content-Range: bytes 0-1023/10000", text);
+        Assert.Equal(clip[..1024], Encoding.Latin1.GetBytes(text[(text.IndexOf("\r\n\r\n") + 4)..]));
     }
 
     static Task Search(AppSession app, ReaderViewModel view, string text) => app.OnMain(() =>
