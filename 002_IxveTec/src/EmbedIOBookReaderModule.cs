@@ -90,7 +90,8 @@ internal class EmbedIOBookReaderModule : WebModuleBase
     /// <summary>
     /// Parses a header of the form "bytes=start-end" into a start and an inclusive end. A start
     /// that can't be parsed becomes 0 and a missing end becomes defaultBorder, so "bytes=100-" with
-    /// defaultBorder 999 gives (100, 999). With no Range header it returns null.
+    /// defaultBorder 999 gives (100, 999). An end past defaultBorder is cut to it, and a suffix
+    /// "bytes=-100" asks for the last 100 bytes, (900, 999). With no Range header it returns null.
     /// </summary>
     private Tuple<long, long> GetRequestContentRange(IHttpRequest Request, long defaultBorder)
     {
@@ -98,8 +99,8 @@ internal class EmbedIOBookReaderModule : WebModuleBase
         if (range == null) return null;
         range = range.Replace("bytes=", "");
         var b = range.Split('-');
-        var r1 = long.TryParse(b[0], out var r1d) ? r1d : 0L;
-        var r2 = long.TryParse(b[1], out var r2d) ? r2d : defaultBorder;
+        var r1 = long.TryParse(b[0], out var r1d) ? r1d : long.TryParse(b[1], out var last) ? Math.Max(0L, defaultBorder + 1 - last) : 0L;
+        var r2 = long.TryParse(b[0], out _) && long.TryParse(b[1], out var r2d) ? Math.Min(r2d, defaultBorder) : defaultBorder;
         return new Tuple<long, long>(r1, r2);
     }
 
