@@ -269,7 +269,9 @@ internal class EmbedIOBookReaderModule : WebModuleBase
            }
            catch (Exception)
            {
-               
+               // Failing before the reply is under way, the client gets an error status, not an
+               // empty 200.
+               context.Response.StatusCode = (int)HttpStatusCode.InternalServerError;
            }
            finally
            {
