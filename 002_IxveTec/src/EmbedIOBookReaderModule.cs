@@ -2,10 +2,10 @@
  * Handles every request under the root path by looking the path up in the book content storage and
  * writing that item to the response. Each request first registers a cancellation token under its
  * path, so a newer request for the same path stops the copy loop of an older one, and the finally
- * block removes the entry. A listener may redirect before any lookup, and items that are not in
- * storage get a 404. Media types advertise byte ranges, and a Range header on a seekable stream
- * turns the reply into a 206 with Content-Range. HTML and XHTML pages are parsed, given a fresh
- * hook script in their head and saved to the output.
+ * block removes the entry while it is still the request's own. A listener may redirect before any
+ * lookup, and items that are not in storage get a 404. Media types advertise byte ranges, and a
+ * Range header on a seekable stream turns the reply into a 206 with Content-Range. HTML and XHTML
+ * pages are parsed, given a fresh hook script in their head and saved to the output.
  */
 using EmbedIO;
 using HtmlAgilityPack;
@@ -73,14 +73,15 @@ internal class EmbedIOBookReaderModule : WebModuleBase
     }
 
     /// <summary>
-    /// Removes whatever entry the key holds; a null key is ignored.
+    /// Removes the key's entry while it still holds this request's token, so a newer request's
+    /// source stays; a null key is ignored.
     /// </summary>
-    private void SetEndRequest(string key)
+    private void SetEndRequest(string key, CancellationToken token)
     {
         if (key == null) return;
         lock (_requestTokens)
         {
-            if (_requestTokens.ContainsKey(key))
+            if (_requestTokens.TryGetValue(key, out var source) && source.Token == token)
             {
                 _requestTokens.Remove(key);
             }
@@ -123,12 +124,13 @@ internal class EmbedIOBookReaderModule : WebModuleBase
         return Task.Run(async () =>
        {
            string path = null;
+           var cancellationToken = CancellationToken.None;
            try
            {
                // The path without its leading slash serves both as the storage key and as the
                // cancellation key.
                path = context.Request.Url.AbsolutePath.TrimStart('/');
-               var cancellationToken = SetStartRequest(path);
+               cancellationToken = SetStartRequest(path);
                var rediractUri = _listener?.OnModuleOverrideRedirect(context.Request.Url);
                if (rediractUri != null)
                {
@@ -277,7 +279,7 @@ internal class EmbedIOBookReaderModule : WebModuleBase
            {
                // Runs on every exit, including redirects and 404s, so the path's entry doesn't
                // stay in the dictionary.
-               SetEndRequest(path);
+               SetEndRequest(path, cancellationToken);
            }
            
        }, context.CancellationToken);
