@@ -37,8 +37,14 @@ namespace IxveTec.Services.Server.Impl.EmbedIO
         private void RunServer()
         {
             TaskHelper.HandleCompletion(Task.Run(async () => {
-                await _server.RunAsync(_tokenSource.Token);
-                _serverCompletionWaitHandle.Set();
+                try
+                {
+                    await _server.RunAsync(_tokenSource.Token);
+                }
+                finally
+                {
+                    _serverCompletionWaitHandle.Set();
+                }
             }));
         }
 
