@@ -100,12 +100,12 @@ namespace IxveTec.Utils
             var h11 = "100%"; var h22 = "100%";
             try
             {
-                if(bodyNode1.Attributes!=null && bodyNode1.Attributes.Count > 0)
+                if(bodyNode1.Attributes!=null && bodyNode1.Attributes["style"] != null)
                 {
                     w1 = GetHtmlAttributeValue(bodyNode1.Attributes["style"].Value, "width");
                     h11 = GetHtmlAttributeValue(bodyNode1.Attributes["style"].Value, "height");
                 }
-                if (bodyNode2.Attributes != null && bodyNode2.Attributes.Count > 0)
+                if (bodyNode2.Attributes != null && bodyNode2.Attributes["style"] != null)
                 {
                     w2 = GetHtmlAttributeValue(bodyNode2.Attributes["style"].Value, "width");
                     h22 = GetHtmlAttributeValue(bodyNode2.Attributes["style"].Value, "height");
