@@ -77,6 +77,11 @@ namespace IxveTec.Utils
         {
             attrText = !attrText.Trim().EndsWith(";") ? attrText + ";" : attrText;
             var posStart = attrText.IndexOf(valName + ":");
+            // Пропускаем совпадение внутри более длинного имени, как "height:" в "line-height:"
+            while (posStart > 0 && attrText[posStart - 1] != ';' && !char.IsWhiteSpace(attrText[posStart - 1]))
+            {
+                posStart = attrText.IndexOf(valName + ":", posStart + 1);
+            }
             if (posStart == -1)
             {
                 return "";
