@@ -117,7 +117,7 @@ namespace IxveTec.Utils
                 }
             }
             catch { }
-            var h_value = h11.EndsWith("%") ? h22 : h11;
+            var h_value = h11.EndsWith("%") || h11.Length == 0 ? h22 : h11;
             h_value = h_value.EndsWith("%") ? "" : h_value;
             var all = list1.Union(list2, new NodeComparer()).ToList();
             var htmlNode = new HtmlNode(HtmlNodeType.Element, h3, 0);
