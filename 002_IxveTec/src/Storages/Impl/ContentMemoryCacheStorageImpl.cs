@@ -53,11 +53,11 @@ namespace IxveTec.Storages.Impl
                 ErrorHandler = errorHandler;
             }
 
-            protected override async void Dispose(bool disposing)
+            protected override void Dispose(bool disposing)
             {
                 try
                 {
-                    await Cache.CreateItemFromMemoryStreamAsync(this, CourseId, Key);
+                    Cache.CreateItemFromMemoryStreamAsync(this, CourseId, Key).GetAwaiter().GetResult();
                 }
                 catch (Exception e)
                 {
