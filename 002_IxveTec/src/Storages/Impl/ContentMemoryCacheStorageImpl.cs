@@ -172,7 +172,10 @@ namespace IxveTec.Storages.Impl
         {
             return Task.Run(() =>
             {
-                return FindCacheItem(courseId, key)?.DataBytes;
+                var item = FindCacheItem(courseId, key);
+                if (item == null) return null;
+                item.LastAccessed = DateTimeOffset.Now;
+                return item.DataBytes;
             });
         }
 
