@@ -259,6 +259,7 @@ namespace IxveTec.Handlers {
             BuildSplitScreenPages(NavigationMap, SplitPagesMap, data.CourseId);
             InjectScripts(NavigationMap);
          }
+         RestoreState();
       }
 
       [Obsolete]
@@ -286,6 +287,7 @@ namespace IxveTec.Handlers {
             BuildSplitScreenPages(NavigationMap, SplitPagesMap, course_id);
             InjectScripts(NavigationMap);
          }
+         RestoreState();
       }
       private bool SetStateFromDataTestId(string courseId, string dataTestId) {
          BookStorageItem item = BookStorage.FindItemByCourseId(courseId);
