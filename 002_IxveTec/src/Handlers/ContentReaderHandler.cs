@@ -800,7 +800,7 @@ namespace IxveTec.Handlers {
       }
       private int FindTextWithinSpine(string courseId, int startIndex, string text, TextSearchDirection direction, CancellationToken token) {
          try {
-            if (text.Length < SPINE_SEARCH_TEXT_MIN_LENGTH) {
+            if (text.Trim().Length < SPINE_SEARCH_TEXT_MIN_LENGTH) {
                throw new Exception("текст слишком короткий");
             }
             text = text.ToLower().Trim();
