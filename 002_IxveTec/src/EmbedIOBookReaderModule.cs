@@ -2,10 +2,10 @@
  * Handles every request under the root path by looking the path up in the book content storage and
  * writing that item to the response. Each request first registers a cancellation token under its
  * path, so a newer request for the same path stops the copy loop of an older one, and the finally
- * block removes the entry. A listener may redirect before any lookup, and items that are not in
- * storage get a 404. Media types advertise byte ranges, and a Range header on a seekable stream
- * turns the reply into a 206 with Content-Range. HTML and XHTML pages are parsed, given a fresh
- * hook script in their head and saved to the output.
+ * block removes the entry while it is still the request's own. A listener may redirect before any
+ * lookup, and items that are not in storage get a 404. Media types advertise byte ranges, and a
+ * Range header on a seekable stream turns the reply into a 206 with Content-Range. HTML and XHTML
+ * pages are parsed, given a fresh hook script in their head and saved to the output.
  */
 using EmbedIO;
 using HtmlAgilityPack;
@@ -73,14 +73,15 @@ internal class EmbedIOBookReaderModule : WebModuleBase
     }
 
     /// <summary>
-    /// Removes whatever entry the key holds; a null key is ignored.
+    /// Removes the key's entry while it still holds this request's token, so a newer request's
+    /// source stays; a null key is ignored.
     /// </summary>
-    private void SetEndRequest(string key)
+    private void SetEndRequest(string key, CancellationToken token)
     {
         if (key == null) return;
         lock (_requestTokens)
         {
-            if (_requestTokens.ContainsKey(key))
+            if (_requestTokens.TryGetValue(key, out var source) && source.Token == token)
             {
                 _requestTokens.Remove(key);
             }
@@ -90,7 +91,8 @@ internal class EmbedIOBookReaderModule : WebModuleBase
     /// <summary>
     /// Parses a header of the form "bytes=start-end" into a start and an inclusive end. A start
     /// that can't be parsed becomes 0 and a missing end becomes defaultBorder, so "bytes=100-" with
-    /// defaultBorder 999 gives (100, 999). With no Range header it returns null.
+    /// defaultBorder 999 gives (100, 999). An end past defaultBorder is cut to it, and a suffix
+    /// "bytes=-100" asks for the last 100 bytes, (900, 999). With no Range header it returns null.
     /// </summary>
     private Tuple<long, long> GetRequestContentRange(IHttpRequest Request, long defaultBorder)
     {
@@ -98,8 +100,8 @@ internal class EmbedIOBookReaderModule : WebModuleBase
         if (range == null) return null;
         range = range.Replace("bytes=", "");
         var b = range.Split('-');
-        var r1 = long.TryParse(b[0], out var r1d) ? r1d : 0L;
-        var r2 = long.TryParse(b[1], out var r2d) ? r2d : defaultBorder;
+        var r1 = long.TryParse(b[0], out var r1d) ? r1d : long.TryParse(b[1], out var last) ? Math.Max(0L, defaultBorder + 1 - last) : 0L;
+        var r2 = long.TryParse(b[0], out _) && long.TryParse(b[1], out var r2d) ? Math.Min(r2d, defaultBorder) : defaultBorder;
         return new Tuple<long, long>(r1, r2);
     }
 
@@ -122,12 +124,13 @@ internal class EmbedIOBookReaderModule : WebModuleBase
         return Task.Run(async () =>
        {
            string path = null;
+           var cancellationToken = CancellationToken.None;
            try
            {
                // The path without its leading slash serves both as the storage key and as the
                // cancellation key.
                path = context.Request.Url.AbsolutePath.TrimStart('/');
-               var cancellationToken = SetStartRequest(path);
+               cancellationToken = SetStartRequest(path);
                var rediractUri = _listener?.OnModuleOverrideRedirect(context.Request.Url);
                if (rediractUri != null)
                {
@@ -246,15 +249,18 @@ internal class EmbedIOBookReaderModule : WebModuleBase
                    {
                    }
                }
-               // Copies in 4096-byte chunks until Read returns 0. Both the connection token and
-               // the per-path token are checked after each chunk, so a disconnect or a newer
-               // request for the same path ends the copy by throwing.
+               // Copies in 4096-byte chunks until Read returns 0, or until the range's last byte
+               // on a seekable stream. Both the connection token and the per-path token are
+               // checked after each chunk, so a disconnect or a newer request for the same path
+               // ends the copy by throwing.
                var bufferSize = 0;
                var buffer = new byte[BUFFER_SIZE];
+               var remained = range != null && stream.CanSeek ? range.Item2 - range.Item1 + 1 : long.MaxValue;
 
                do
                {
-                   bufferSize = stream.Read(buffer, 0, buffer.Length);
+                   bufferSize = stream.Read(buffer, 0, (int)Math.Min(buffer.Length, remained));
+                   remained -= bufferSize;
                    context.Response.OutputStream.Write(buffer, 0, bufferSize);
                    context.CancellationToken.ThrowIfCancellationRequested();
                    cancellationToken.ThrowIfCancellationRequested();
@@ -265,13 +271,15 @@ internal class EmbedIOBookReaderModule : WebModuleBase
            }
            catch (Exception)
            {
-               
+               // Failing before the reply is under way, the client gets an error status, not an
+               // empty 200.
+               context.Response.StatusCode = (int)HttpStatusCode.InternalServerError;
            }
            finally
            {
                // Runs on every exit, including redirects and 404s, so the path's entry doesn't
                // stay in the dictionary.
-               SetEndRequest(path);
+               SetEndRequest(path, cancellationToken);
            }
            
        }, context.CancellationToken);

@@ -259,6 +259,7 @@ namespace IxveTec.Handlers {
             BuildSplitScreenPages(NavigationMap, SplitPagesMap, data.CourseId);
             InjectScripts(NavigationMap);
          }
+         RestoreState();
       }
 
       [Obsolete]
@@ -286,6 +287,7 @@ namespace IxveTec.Handlers {
             BuildSplitScreenPages(NavigationMap, SplitPagesMap, course_id);
             InjectScripts(NavigationMap);
          }
+         RestoreState();
       }
       private bool SetStateFromDataTestId(string courseId, string dataTestId) {
          BookStorageItem item = BookStorage.FindItemByCourseId(courseId);
@@ -798,7 +800,7 @@ namespace IxveTec.Handlers {
       }
       private int FindTextWithinSpine(string courseId, int startIndex, string text, TextSearchDirection direction, CancellationToken token) {
          try {
-            if (text.Length < SPINE_SEARCH_TEXT_MIN_LENGTH) {
+            if (text.Trim().Length < SPINE_SEARCH_TEXT_MIN_LENGTH) {
                throw new Exception("текст слишком короткий");
             }
             text = text.ToLower().Trim();

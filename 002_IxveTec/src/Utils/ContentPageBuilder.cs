@@ -77,6 +77,11 @@ namespace IxveTec.Utils
         {
             attrText = !attrText.Trim().EndsWith(";") ? attrText + ";" : attrText;
             var posStart = attrText.IndexOf(valName + ":");
+            // Пропускаем совпадение внутри более длинного имени, как "height:" в "line-height:"
+            while (posStart > 0 && attrText[posStart - 1] != ';' && !char.IsWhiteSpace(attrText[posStart - 1]))
+            {
+                posStart = attrText.IndexOf(valName + ":", posStart + 1);
+            }
             if (posStart == -1)
             {
                 return "";
@@ -100,19 +105,19 @@ namespace IxveTec.Utils
             var h11 = "100%"; var h22 = "100%";
             try
             {
-                if(bodyNode1.Attributes!=null && bodyNode1.Attributes.Count > 0)
+                if(bodyNode1.Attributes!=null && bodyNode1.Attributes["style"] != null)
                 {
                     w1 = GetHtmlAttributeValue(bodyNode1.Attributes["style"].Value, "width");
                     h11 = GetHtmlAttributeValue(bodyNode1.Attributes["style"].Value, "height");
                 }
-                if (bodyNode2.Attributes != null && bodyNode2.Attributes.Count > 0)
+                if (bodyNode2.Attributes != null && bodyNode2.Attributes["style"] != null)
                 {
                     w2 = GetHtmlAttributeValue(bodyNode2.Attributes["style"].Value, "width");
                     h22 = GetHtmlAttributeValue(bodyNode2.Attributes["style"].Value, "height");
                 }
             }
             catch { }
-            var h_value = h11.EndsWith("%") ? h22 : h11;
+            var h_value = h11.EndsWith("%") || h11.Length == 0 ? h22 : h11;
             h_value = h_value.EndsWith("%") ? "" : h_value;
             var all = list1.Union(list2, new NodeComparer()).ToList();
             var htmlNode = new HtmlNode(HtmlNodeType.Element, h3, 0);

@@ -53,11 +53,11 @@ namespace IxveTec.Storages.Impl
                 ErrorHandler = errorHandler;
             }
 
-            protected override async void Dispose(bool disposing)
+            protected override void Dispose(bool disposing)
             {
                 try
                 {
-                    await Cache.CreateItemFromMemoryStreamAsync(this, CourseId, Key);
+                    Cache.CreateItemFromMemoryStreamAsync(this, CourseId, Key).GetAwaiter().GetResult();
                 }
                 catch (Exception e)
                 {
@@ -153,7 +153,7 @@ namespace IxveTec.Storages.Impl
             return Task.Run(() =>
             {
                 var item = FindCacheItem(courseId, key);
-                return (long)(item?.DataBytes?.Length ?? 0);
+                return item == null ? -1L : (long)(item.DataBytes?.Length ?? 0);
             });
         }
 
@@ -172,7 +172,10 @@ namespace IxveTec.Storages.Impl
         {
             return Task.Run(() =>
             {
-                return FindCacheItem(courseId, key)?.DataBytes;
+                var item = FindCacheItem(courseId, key);
+                if (item == null) return null;
+                item.LastAccessed = DateTimeOffset.Now;
+                return item.DataBytes;
             });
         }
 
