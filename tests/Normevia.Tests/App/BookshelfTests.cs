@@ -92,6 +92,31 @@ public class BookshelfTests
     }
 
     [Fact]
+    public async Task ASubmittedQueryRebuildsTheListOnce()
+    {
+        var id = NewId();
+        TestBooks.WriteV3(AppSession.BooksFolder, "once" + id, "Однажды " + id, new[] { "a" });
+        using var app = await new AppSession().LogInNewUser();
+        var vm = await ShelfWith(app, "once" + id);
+        await Settle(app, vm);
+        var page = (BookshelfView)app.Host.FrontPage;
+        var lists = 0;
+
+        await app.OnMain(() =>
+        {
+            vm.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(vm.BookListItems)) lists++; };
+            var entry = page.GetVisualTreeDescendants().OfType<AppSearchBar>().Single().GetVisualTreeDescendants().OfType<Entry>().Single();
+            entry.Text = "однажды " + id;
+            entry.SendCompleted();
+        });
+        await app.WaitFor(() => lists > 0 && !vm.IsListRefreshing);
+        await Task.Delay(1000);
+
+        Assert.Equal(1, await app.OnMain(() => lists));
+        Assert.Equal(new[] { "once" + id }, await app.OnMain(() => vm.BookListItems.Select(x => x.CourseId).ToArray()));
+    }
+
+    [Fact]
     public async Task AFavouriteStoredBookIsInTheBriefcaseUntilRemoved()
     {
         var id = "fav" + NewId();

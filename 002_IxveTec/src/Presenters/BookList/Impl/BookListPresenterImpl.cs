@@ -431,7 +431,7 @@ namespace IxveTec.Presenters.BookList.Impl
 
         private void RequestBooksList(BookListSearchQuery query)
         {
-            if (!_isViewShowing && IsWaitingForRepository) return;
+            if (!_isViewShowing || IsWaitingForRepository) return;
             IsWaitingForRepository = true;
             _requestBookSearchUseCase!.Execute(query, OnBooksListRequestSuccess, OnBooksListRequestCompleted);
         }
