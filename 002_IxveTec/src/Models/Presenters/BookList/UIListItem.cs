@@ -142,17 +142,14 @@ namespace IxveTec.Models.Presenters.BookList
         }
 
         /// <summary>
-        /// Starts from a fixed seed and, for each field in turn, multiplies the running value by a
-        /// fixed factor and adds that field's hash. Strings go through
+        /// Starts from a fixed seed and, for each field that Equals compares, multiplies the running
+        /// value by a fixed factor and adds that field's hash. Strings go through
         /// EqualityComparer&lt;string&gt;.Default, which hashes a null string to 0 instead of
         /// throwing, so items with unset ids or text can still be hashed.
         /// </summary>
         public override int GetHashCode()
         {
             int hashCode = 1596141457;
-            hashCode = hashCode * -1521134295 + ItemType.GetHashCode();
-            hashCode = hashCode * -1521134295 + IsDeleteButtonVisible.GetHashCode();
-            hashCode = hashCode * -1521134295 + IsMarkBookButtonVisible.GetHashCode();
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(BookId);
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(CourseId);
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(Name);
