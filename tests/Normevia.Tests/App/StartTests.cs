@@ -1,7 +1,9 @@
 using System.Collections;
 using System.Reflection;
 using IxveTec.Models.Data;
+using IxveTec.Models.Messages;
 using IxveTec.Providers.Database;
+using IxveTec.Services.Events;
 using Microsoft.Maui.Controls;
 using Normevia.Tests.Support;
 using Normevia.Views;
@@ -50,5 +52,30 @@ public class StartTests
         {
             Assert.NotNull(await app.OnMain(() => resolve.MakeGenericMethod(type).Invoke(TinyIoCContainer.Current, null)));
         }
+    }
+
+    [Fact]
+    public async Task MessagesPublishedInARowReachASubscriberOneAtATimeInOrder()
+    {
+        using var app = new AppSession();
+        await app.WaitForPage<WelcomeView>();
+        var messages = app.Resolve<IMessagesAggregator>();
+        var received = new List<string>();
+        var later = new ManualResetEventSlim();
+        var overlapped = false;
+        using var subscription = messages.Subscribe<BaseMessageModel>(x =>
+        {
+            // The first message waits a while for a later one to arrive alongside it.
+            if (x.Id == "0") overlapped = later.Wait(TimeSpan.FromSeconds(2));
+            else later.Set();
+            lock (received) received.Add(x.Id);
+        });
+
+        var ids = new List<string> { "0", "1", "2" };
+        ids.ForEach(x => messages.Publish(new BaseMessageModel(x)));
+
+        await app.WaitFor(() => { lock (received) return received.Count == ids.Count; });
+        Assert.False(overlapped);
+        Assert.Equal(ids, received);
     }
 }

@@ -9,12 +9,16 @@ namespace IxveTec.Services.Events.Impl
     internal class MessagesAggregatorImpl : IMessagesAggregator
     {
         private Subject<IxveTec.Models.Messages.BaseMessageModel> ServiceEventsSubject;
+        private Task PublishTask = Task.CompletedTask;
 
         public void Publish(IxveTec.Models.Messages.BaseMessageModel model)
         {
-            Task.Run(() => {
-                ServiceEventsSubject.OnNext(model);
-            });
+            lock (ServiceEventsSubject)
+            {
+                PublishTask = PublishTask.ContinueWith(_ => {
+                    ServiceEventsSubject.OnNext(model);
+                }, TaskScheduler.Default);
+            }
         }
 
         public IDisposable Subscribe<T>(Action<BaseMessageModel> action) where T : BaseMessageModel
