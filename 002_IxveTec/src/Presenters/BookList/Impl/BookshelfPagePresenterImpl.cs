@@ -30,7 +30,6 @@ namespace IxveTec.Presenters.BookList.Impl
 
         protected override void OnBookListItemRemoveAction(UIListItem item)
         {
-            int index = FindListItemIndex(item);
             _executor.InvokeInMainThread(() =>
             {
                 _view?.ShowBookRemoveAskDialog(Strings.BookListRemoveAskDialogMessage, () =>
@@ -44,6 +43,8 @@ namespace IxveTec.Presenters.BookList.Impl
                         {
                             lock (_cachedBooksListLockObject)
                             {
+                                int index = FindListItemIndex(item);
+                                if (index < 0) return;
                                 if (newItem == null)
                                     _cachedBooksList.RemoveAt(index);
                                 else
