@@ -61,6 +61,7 @@ namespace IxveTec.Presenters.UserRegistrationPage.Impl
             View?.SetFormEnabled(false);
             View?.SetProgressVisible(true);
 
+            SubmitUserRegistrationUseCase?.Dispose();
             SubmitUserRegistrationUseCase = _resolver.Get<SubmitUserRegistrationUseCase>();
 
             SubmitUserRegistrationUseCase.Params par = new SubmitUserRegistrationUseCase.Params
@@ -99,6 +100,9 @@ namespace IxveTec.Presenters.UserRegistrationPage.Impl
         {
             _executor.InvokeInMainThread(() => 
             { 
+                View?.SetFormEnabled(true);
+                View?.SetProgressVisible(false);
+
                 View?.ShowError(Strings.RegisterPageReceivingCustomerIdError);
             });
         }
