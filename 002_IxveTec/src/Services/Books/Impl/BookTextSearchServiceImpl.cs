@@ -152,8 +152,8 @@ namespace IxveTec.Services.Books.Impl
             }
             finally
             {
-                Semaphore.Release();
                 TokenSource = null;
+                Semaphore.Release();
 
                 OnSearchStop?.Invoke();
             }
