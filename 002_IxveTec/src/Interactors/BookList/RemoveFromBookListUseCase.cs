@@ -36,7 +36,7 @@ namespace IxveTec.Interactors.BookList
         {
             return Observable.Create<CousesListItemModel>(observer =>
             {
-                return Task.Run(() =>
+                return Task.Run(async () =>
             {
                 try
                 {
@@ -59,7 +59,7 @@ namespace IxveTec.Interactors.BookList
                         }
                         // index remove
                         if (fileEntry != null) BookIndex.RemoveById(fileEntry.Id);
-                        FsCacheStorage.RemoveAllByCourseIdAsync(courseId);                        
+                        await FsCacheStorage.RemoveAllByCourseIdAsync(courseId);                        
                     }                                       
                     observer.OnNext(CousesListItemModelMapper.Map(serviceEntry, false));
                 }
