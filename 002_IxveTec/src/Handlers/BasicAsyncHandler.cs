@@ -16,11 +16,14 @@ namespace IxveTec.Handlers
 
         public virtual void CancelTasks()
         {
-            foreach (var item in TaskTokenList)
+            lock (TaskTokenList)
             {
-                item.Cancel();
+                foreach (var item in TaskTokenList)
+                {
+                    item.Cancel();
+                }
+                TaskTokenList.Clear();
             }
-            TaskTokenList.Clear();
         }
 
         protected virtual void BeginTask(Action<CancellationToken> start)
@@ -28,11 +31,11 @@ namespace IxveTec.Handlers
             var cancellationSource = new CancellationTokenSource();
             var cancellationToken = cancellationSource.Token;
 
-            TaskTokenList.Add(cancellationSource);
+            lock (TaskTokenList) TaskTokenList.Add(cancellationSource);
             Task.Factory.StartNew(() => start.Invoke(cancellationToken), cancellationToken)
                 .ContinueWith(t =>
                 {
-                    return TaskTokenList.Remove(cancellationSource);
+                    lock (TaskTokenList) return TaskTokenList.Remove(cancellationSource);
                 });
         }
     }
