@@ -26,6 +26,7 @@ namespace IxveTec.Handlers
         private IAccountManager AccountManager;
         private IWebDataProvider WebProvider;
 
+        private readonly object StateLock = new object();
         private bool IsTermitationRequested = false;
         private States State = States.idle;
         private Task CurrentTask;
@@ -65,21 +66,29 @@ namespace IxveTec.Handlers
 
         public void RequestTermination()
         {
-            if (State == States.idle)
+            lock (StateLock)
             {
-                return;
-            }
-            IsTermitationRequested = true;
+                if (State == States.idle)
+                {
+                    return;
+                }
+                IsTermitationRequested = true;
 
-            // Если к этому моменту выкачка уже закончилась (в том числе и штатно) - ничего не происходит...
-            State = States.terminating;
+                // Если к этому моменту выкачка уже закончилась (в том числе и штатно) - ничего не происходит...
+                State = States.terminating;
+            }
         }
 
         public bool RequestDownload(string bookId)
         {
-            if ((State != States.idle) || (bookId.Length == 0))
+            lock (StateLock)
             {
-                return false;
+                if ((State != States.idle) || (bookId.Length == 0))
+                {
+                    return false;
+                }
+                IsTermitationRequested = false;
+                State = States.running;
             }
 
             DownloadBook(bookId);
@@ -98,9 +107,6 @@ namespace IxveTec.Handlers
                 {
                     try
                     {
-                        IsTermitationRequested = false;
-                        State = States.running;
-
                         // Цикл чтения и закачки
                         byte[] buffer = new byte[4096];
 
@@ -117,12 +123,6 @@ namespace IxveTec.Handlers
                         var course = (AccountManager.CurrentUser.AvailableCoursesList ?? new CousesListItemModel[0])
                             .Where(x => x.CourseId == bookId)
                             .FirstOrDefault();
-
-                        storageItem = this.FileSystemStorage.FindStorageItemById(bookId, FileSystemCacheSection.bookStorage);
-                        if (storageItem != null)
-                        {
-                            storageItem.Delete();
-                        }
 
                         storageItem = this.FileSystemStorage.FindStorageItemById(tempBookId, FileSystemCacheSection.bookStorage);
                         if (storageItem == null)
@@ -151,6 +151,13 @@ namespace IxveTec.Handlers
                                 }
                                 while (readBytes > 0);
                             }
+                        }
+
+                        // Прежняя копия книги удаляется только после успешной загрузки новой
+                        var oldStorageItem = this.FileSystemStorage.FindStorageItemById(bookId, FileSystemCacheSection.bookStorage);
+                        if (oldStorageItem != null)
+                        {
+                            oldStorageItem.Delete();
                         }
 
                         storageItem.Rename(bookId);
@@ -186,8 +193,11 @@ namespace IxveTec.Handlers
         {
             var bookId = BookId;
 
-            BookId = "";
-            State = States.idle;
+            lock (StateLock)
+            {
+                BookId = "";
+                State = States.idle;
+            }
 
             if (OnComplete != null)
             {
