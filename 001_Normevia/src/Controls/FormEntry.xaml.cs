@@ -14,7 +14,7 @@ public partial class FormEntry : ContentView
     #region Bindable Properties & Events
 
     public static readonly BindableProperty TextProperty =
-        BindableProperty.Create(nameof(Text), typeof(string), typeof(FormEntry), null, BindingMode.OneWay, propertyChanged:
+        BindableProperty.Create(nameof(Text), typeof(string), typeof(FormEntry), null, BindingMode.TwoWay, propertyChanged:
             (bindable, oldValue, newValue) =>
             {
                 FormEntry mFormEntry = bindable as FormEntry;

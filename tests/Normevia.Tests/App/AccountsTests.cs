@@ -4,6 +4,7 @@ using IxveTec.Providers.Database;
 using IxveTec.Web;
 using Microsoft.Maui.Controls;
 using System.Resources;
+using Normevia.Controls;
 using Normevia.Tests.Support;
 using Normevia.ViewModels;
 using Normevia.Views;
@@ -49,6 +50,27 @@ public class AccountsTests
         Assert.Equal("Неверный логин или пароль!", form.OverlayDialogMessage);
         Assert.True(form.IsFormEnabled);
         Assert.Null(await app.OnMain(() => app.Resolve<IAppDatabase>().GetDataModel<UserModel>()));
+    }
+
+    [Fact]
+    public async Task TextTypedIntoAFormEntryBoundInTheDefaultModeReachesTheViewModelAndItsUpdatesComeBack()
+    {
+        using var app = new AppSession();
+        var form = await Open<LoginView, LoginViewModel>(app, welcome => welcome.LoginCommand);
+
+        var (typed, shown) = await app.OnMain(() =>
+        {
+            var field = new FormEntry { BindingContext = form };
+            field.SetBinding(FormEntry.TextProperty, nameof(LoginViewModel.LoginText));
+            var entry = field.GetVisualTreeDescendants().OfType<Entry>().Single();
+            entry.Text = "ivan";
+            var typed = form.LoginText;
+            form.LoginText = "petr";
+            return (typed, entry.Text);
+        });
+
+        Assert.Equal("ivan", typed);
+        Assert.Equal("petr", shown);
     }
 
     [Fact]
