@@ -18,21 +18,18 @@ public class ObservableListWrapper<T> : IEnumerable<T>, INotifyCollectionChanged
     public void SetData(List<T> data)
     {
         DataList = data ?? new List<T>();
-        var args = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, DataList);
         MainThread.BeginInvokeOnMainThread(() =>
         {
+            // A reset makes the view read the whole new list.
             CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
-            CollectionChanged?.Invoke(this, args); // Bind
         });
     }
 
     public void NotifyItemsUpdated(List<int> indexes)
     {
-        var args = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, DataList);
         MainThread.BeginInvokeOnMainThread(() =>
         {
             CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
-            CollectionChanged?.Invoke(this, args); // Bind
         });
     }
 
