@@ -112,20 +112,20 @@ namespace Normevia.ViewModels
                 if (!IsOverlayDismissOnTap) 
                     return;
 
-                onDismiss?.Invoke();
                 OverlayDismiss();
+                onDismiss?.Invoke();
             });
 
             OverlayDialogTapNegativeCommand = new Command(() =>
             {
-                onNegative?.Invoke();
                 OverlayDismiss();
+                onNegative?.Invoke();
             });
 
             OverlayDialogTapPositiveCommand = new Command(() =>
             {
-                onPositive?.Invoke();
                 OverlayDismiss();
+                onPositive?.Invoke();
             });
         }
 
@@ -147,15 +147,16 @@ namespace Normevia.ViewModels
             OverlayContextMenuItems = new ObservableCollection<OverlayContextMenuItem>(items);
             OverlayContextMenuItemselectedCommand = new Command((obj) => 
             {
-                if(OverlayContextMenuItems != null)
+                var menuItems = OverlayContextMenuItems;
+                OverlayDismiss();
+
+                if(menuItems != null)
                 {
-                    foreach (var i in OverlayContextMenuItems)
+                    foreach (var i in menuItems)
                         i.IsSelected = (i == obj);
 
                     onSelect?.Invoke(obj as OverlayContextMenuItem);
                 }
-
-                OverlayDismiss();
             });
 
             OverlayDialogTapCommand = new Command(OverlayDismiss);
@@ -192,8 +193,8 @@ namespace Normevia.ViewModels
             OverlayDialogTapNegativeCommand = new Command(OverlayDismiss);
             OverlayDialogTapPositiveCommand = new Command(() =>
             {
-                onPositive?.Invoke(OverlayTextInputDialogValue);
                 OverlayDismiss();
+                onPositive?.Invoke(OverlayTextInputDialogValue);
             });
         }
 

@@ -52,4 +52,23 @@ public class SettingsTests
         // The covers were cleared, and the indexer wrote them again.
         await app.WaitFor(() => Directory.GetFiles(covers).Length == 2 && Directory.GetFiles(covers).All(x => File.GetLastWriteTimeUtc(x) > coversWritten));
     }
+
+    [Fact]
+    public async Task AnOverlayOpenedByTheConfirmingButtonStaysOnScreen()
+    {
+        using var first = new AppSession();
+        await first.WaitForPage<WelcomeView>();
+        using var app = await first.LogInNewUser();
+        await app.WaitForPage<BookshelfView>();
+        await app.OnMain(() => Shell.Current.GoToAsync("//SettingsView"));
+        var settings = (SettingsViewModel)(await app.WaitForPage<SettingsView>()).BindingContext;
+        // As a presenter would on the confirmed purge: show that it is under way.
+        settings.OnSubmitBookStoragePurge += () => settings.ShowOverlayLoadingDialog("Удаление");
+
+        await app.OnMain(() => settings.BookStoragePurgeButtonTap.Execute(null));
+        await app.OnMain(() => settings.OverlayDialogTapPositiveCommand.Execute(null));
+
+        Assert.True(await app.OnMain(() => settings.IsOverlayVisible && settings.IsOverlayLoadingDialogVisible && !settings.IsOverlayDialogVisible));
+        Assert.Equal("Удаление", settings.OverlayLoadingDialogMessage);
+    }
 }
