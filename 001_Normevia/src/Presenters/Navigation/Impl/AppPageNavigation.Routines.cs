@@ -37,6 +37,7 @@ partial class AppPageNavigation
         catch (Exception)
         {
             _hasPendingRequest = false;
+            throw;
         }
     }
 
@@ -58,6 +59,7 @@ partial class AppPageNavigation
 
         if (page == null)
         {
+            _hasPendingRequest = false;
             return Task.FromException(new InvalidOperationException());
         }
 
@@ -66,23 +68,25 @@ partial class AppPageNavigation
             switch (tag)
             {
                 case NavigationPagesEnum.WelcomePage:
-                    SetAppMainPage(new NavigationPage(page));
+                    SetAppMainPage(new NavigationPage(page)).GetAwaiter().GetResult();
                     break;
 
                 case NavigationPagesEnum.StartPage:
-                    SetAppMainPage(new NavigationPage(page));
+                    SetAppMainPage(new NavigationPage(page)).GetAwaiter().GetResult();
                     break;
 
                 case NavigationPagesEnum.HomePage:
-                    SetAppMainPage(page);
+                    SetAppMainPage(page).GetAwaiter().GetResult();
                     break;
 
                 default:
+                    _hasPendingRequest = false;
                     return Task.FromException(new InvalidOperationException());
             }
         }
         catch (Exception ex)
         {
+            _hasPendingRequest = false;
             return Task.FromException(ex);
         }
 
@@ -98,6 +102,14 @@ partial class AppPageNavigation
 
         _hasPendingRequest = true;
 
-        await _appNavigation.PopAsync();
+        try
+        {
+            await _appNavigation.PopAsync();
+        }
+        catch (Exception)
+        {
+            _hasPendingRequest = false;
+            throw;
+        }
     }
 }
