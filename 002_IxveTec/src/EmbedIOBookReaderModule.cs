@@ -100,8 +100,10 @@ internal class EmbedIOBookReaderModule : WebModuleBase
         if (range == null) return null;
         range = range.Replace("bytes=", "");
         var b = range.Split('-');
-        var r1 = long.TryParse(b[0], out var r1d) ? r1d : long.TryParse(b[1], out var last) ? Math.Max(0L, defaultBorder + 1 - last) : 0L;
-        var r2 = long.TryParse(b[0], out _) && long.TryParse(b[1], out var r2d) ? Math.Min(r2d, defaultBorder) : defaultBorder;
+        var hasStart = long.TryParse(b[0], out var r1d);
+        var hasEnd = long.TryParse(b[1], out var r2d);
+        var r1 = hasStart ? r1d : hasEnd ? Math.Max(0L, defaultBorder + 1 - r2d) : 0L;
+        var r2 = hasStart && hasEnd ? Math.Min(r2d, defaultBorder) : defaultBorder;
         return new Tuple<long, long>(r1, r2);
     }
 

@@ -41,23 +41,6 @@ public class DownloadTests
         File.Delete(file);
         var error = new ResourceManager("Normevia.Resources.Strings", typeof(GalteVia.MAUI.App).Assembly).GetString("ErrorBookDownloadCommon");
         var toasts = Toast.Shown.Count;
-
-        await Tap(app, id);
-
-        await app.WaitFor(() => Toast.Shown.Skip(toasts).Contains(error));
-        await app.WaitFor(() => !vm.IsListRefreshing && vm.BookListItems.All(x => x.CourseId != id || !x.IsInBookStorage));
-        Assert.Empty(FilesIn(StoragePath(app), $"*{id}*"));
-    }
-
-    [Fact]
-    public async Task AFailingDownloadReportsTheErrorForItsBook()
-    {
-        var id = "err" + NewId();
-        var file = TestBooks.WriteV3(AppSession.BooksFolder, id, "Ошибка " + id, new[] { "a" });
-        using var app = await new AppSession().LogInNewUser();
-        var vm = await ShelfWith(app, id);
-        await Settle(app, vm);
-        File.Delete(file);
         var downloader = app.Resolve<BookDownloaderBackgroundServiceHandler>();
         var errors = new List<string>();
         downloader.OnError += (courseId, _) => errors.Add(courseId);
@@ -66,8 +49,11 @@ public class DownloadTests
         // The main thread is busy, as a device's often is, until the downloader is done with the failed download.
         await app.OnMain(() => SpinWait.SpinUntil(() => !downloader.IsRuning, 20000));
 
+        await app.WaitFor(() => Toast.Shown.Skip(toasts).Contains(error));
         await app.WaitFor(() => errors.Count > 0);
         Assert.Equal(id, await app.OnMain(() => errors[0]));
+        await app.WaitFor(() => !vm.IsListRefreshing && vm.BookListItems.All(x => x.CourseId != id || !x.IsInBookStorage));
+        Assert.Empty(FilesIn(StoragePath(app), $"*{id}*"));
     }
 
     [Fact]
