@@ -96,7 +96,7 @@ namespace IxveTec.Presenters.Reader.Impl
         {
             get
             {
-                var t = (ViewScreenOrientation)(_readerView?.ScreenOrientation ?? 0);
+                var t = _readerView?.ScreenOrientation ?? 0;
                 switch (t)
                 {
                     case ViewScreenOrientation.landscape:
