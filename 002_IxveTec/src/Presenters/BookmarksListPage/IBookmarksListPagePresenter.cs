@@ -6,6 +6,6 @@ namespace IxveTec.Presenters.BookmarksListPage
 {
     public interface IBookmarksListPagePresenter : IDisposable
     {
-        IBookmarksListPagePresenter Initialize(IBookmarksListPageView loginPageView, IPageNavigation navigation);
+        IBookmarksListPagePresenter Initialize(IBookmarksListPageView view, IPageNavigation navigation);
     }
 }
