@@ -193,12 +193,12 @@ namespace IxveTec.Handlers {
          string CONTENT_TEMP_DIR = GetContentTempStorageDir(courseId);
 
          for (int i = 0; i < splitScreenMap.Count; i++) {
-            var item1 = splitScreenMap[i];
-            string splitPageUrl = Path.Combine(CONTENT_TEMP_DIR, Path.GetDirectoryName(item1.leftPageName), 
-               string.Format("splscr{0}_{1}_.html", item1.leftPageIndex, item1.rightPageIndex));
+            var splitPagesItem = splitScreenMap[i];
+            string splitPageUrl = Path.Combine(CONTENT_TEMP_DIR, Path.GetDirectoryName(splitPagesItem.leftPageName), 
+               string.Format("splscr{0}_{1}_.html", splitPagesItem.leftPageIndex, splitPagesItem.rightPageIndex));
             if (!File.Exists(splitPageUrl)) {
-               string leftContentItemFullPath = Path.Combine(CONTENT_TEMP_DIR, item1.leftPageName);
-               string rightContentItemFullPath = Path.Combine(CONTENT_TEMP_DIR, item1.rightPageName);
+               string leftContentItemFullPath = Path.Combine(CONTENT_TEMP_DIR, splitPagesItem.leftPageName);
+               string rightContentItemFullPath = Path.Combine(CONTENT_TEMP_DIR, splitPagesItem.rightPageName);
                string leftPageText = File.ReadAllText(leftContentItemFullPath);
                string rightPageText = File.ReadAllText(rightContentItemFullPath);
                string combined = ContentPageBuilder.CombineHtml(leftPageText, rightPageText);
