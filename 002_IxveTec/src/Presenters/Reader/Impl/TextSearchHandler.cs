@@ -30,12 +30,12 @@ namespace IxveTec.Presenters.Reader.Impl
         public TextSearchHandler(IParent parent)
         {
             Parent = parent;
-            Parent._bookTextSearchService.OnSearchResult += OnTestSearchServiceResult;
+            Parent._bookTextSearchService.OnSearchResult += OnSearchServiceResult;
             Parent._bookTextSearchService.OnSearchStart += Parent.OnTextSearchServiceStart;
             Parent._bookTextSearchService.OnSearchStop += Parent.OnTextSearchServiceStop;
         }
 
-        private void OnTestSearchServiceResult(int index)
+        private void OnSearchServiceResult(int index)
         {
             Parent.OnTextSearchServiceResult(SearchText, index);
         }
@@ -83,7 +83,7 @@ namespace IxveTec.Presenters.Reader.Impl
                 return;
             }
             
-            Parent._bookTextSearchService.OnSearchResult -= OnTestSearchServiceResult;
+            Parent._bookTextSearchService.OnSearchResult -= OnSearchServiceResult;
             Parent._bookTextSearchService.OnSearchStart -= Parent.OnTextSearchServiceStart;
             Parent._bookTextSearchService.OnSearchStop -= Parent.OnTextSearchServiceStop;
             Parent = null;
