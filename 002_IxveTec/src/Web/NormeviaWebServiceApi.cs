@@ -285,9 +285,9 @@ namespace IxveTec.Web
             if (webException.Response != null && webException.Response is HttpWebResponse)
             {
                 var responses = (HttpWebResponse)webException.Response;
-                var contentTypes = responses.Headers.GetValues("Content-Type");
+                var contentTypes = responses.Headers.GetValues(WebConsts.HTTP_HEADER_CONTENT_TYPE);
 
-                if (contentTypes != null && contentTypes.Any(x => x.StartsWith("application/json")))
+                if (contentTypes != null && contentTypes.Any(x => x.StartsWith(WebConsts.MIME_TYPE_JSON)))
                     using (var stream = new StreamReader(responses.GetResponseStream()))
                         return GetResultFromJson<object>(stream.ReadToEnd());
             }
@@ -322,7 +322,7 @@ namespace IxveTec.Web
                         result = new UserAccessException(webException.Message);
                         break;
                     case HttpStatusCode.NotFound:
-                        result = new BasicNotFoundWebException("Объект не найден!", null);
+                        result = new BasicNotFoundWebException(BasicNotFoundWebException.DEFAULT_TEXT, null);
                         break;
                     default:
                         result = new BasicWebException(

@@ -120,7 +120,7 @@ namespace IxveTec.Interactors.Statistics
                             {
                                 case AddBookStatisticsEntryUseCase.Param.StatType.task:
                                     entry = new UserTaskStaticstics{
-                                        Type = "taskResult", //для taskresults
+                                        Type = BaseStatisticsEntry.TYPE_USER_TASK_RESULT, //для taskresults
                                         TaskId = param.TaskId ?? "", 
                                         Result = param.Result ?? "", 
                                         UserClassId = UserDefaultClassId,
