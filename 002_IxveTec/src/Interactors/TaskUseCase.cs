@@ -31,8 +31,7 @@ namespace IxveTec.Interactors
                 {
                     try
                     {
-                        var result = await RunTaskAsync(param);
-                        observer.OnNext(result);
+                        observer.OnNext(await RunTaskAsync(param));
                     }
                     catch (Exception ex)
                     {

@@ -149,9 +149,7 @@ namespace IxveTec.Web
 
             string diaryDataUrl = $"{HostUri}/test1.php?{FormatGetRequestParameters(queryParameters)}";
 
-            DiaryDataResponce result = JsonConvert.DeserializeObject<DiaryDataResponce>(WebDataProvider.GetString(diaryDataUrl));
-
-            return result;
+            return JsonConvert.DeserializeObject<DiaryDataResponce>(WebDataProvider.GetString(diaryDataUrl));
         }
 
         public void DispatchTaskStatistics(string grade, string email, string testId, bool isResultInPercent, string classId)

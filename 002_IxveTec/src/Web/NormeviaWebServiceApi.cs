@@ -61,8 +61,7 @@ namespace IxveTec.Web
             var jsonText = WebDataProvider.PostString(requestUri, jsonRequestString);
             var model1 = JsonConvert.DeserializeObject<CommonResponseModel<string>>(jsonText);
             model1.ThrowIfError();
-            var token = new AuthorizationToken(model1.Data);
-            return token;
+            return new AuthorizationToken(model1.Data);
         }
         /// <summary>
         /// Получить данные о текущем пользователе 
@@ -157,8 +156,7 @@ namespace IxveTec.Web
         {
             var requestUri = FormatGetRequest(apiPath: API_V1, subPath: "news/get", parameters: null);
             var jsonText = WebDataProvider.GetString(requestUri);
-            var model1 = JsonConvert.DeserializeObject<AppNewsResponseModel>(jsonText);
-            return model1;
+            return JsonConvert.DeserializeObject<AppNewsResponseModel>(jsonText);
         }
         public int CreateCustomerId()
         {
@@ -197,8 +195,7 @@ namespace IxveTec.Web
                 { "quality", qualityValue }
             });
 
-            var imageData= WebDataProvider.GetData(requestUri);
-            return imageData;
+            return WebDataProvider.GetData(requestUri);
         }
         /// <summary>
         /// Получить изображение обложки курса книги
@@ -230,8 +227,7 @@ namespace IxveTec.Web
                 { "quality", qualityValue }
             });
 
-            var imageData = WebDataProvider.GetData(requestUri);
-            return imageData;
+            return WebDataProvider.GetData(requestUri);
         }
         /// <summary>
         /// Получить перечень ссылок на файлы для закачки пользователем
@@ -348,13 +344,11 @@ namespace IxveTec.Web
                 }
                 WebHeaderCollection headers = new WebHeaderCollection();
                 headers.Add(HttpRequestHeader.Authorization, token.Token);
-                var jsonText = WebDataProvider.GetString(request,headers);
-                return jsonText;
+                return WebDataProvider.GetString(request,headers);
             }
             catch (WebException webException)
             {
-                var remaped = RemapWebException(webException);
-                throw remaped;
+                throw RemapWebException(webException);
             }
         }
         private ControllerCommonJsonResponseModel<T> MakeGetRequestForResult<T>(string request)

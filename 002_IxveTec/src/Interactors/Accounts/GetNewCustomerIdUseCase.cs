@@ -21,8 +21,7 @@ namespace IxveTec.Interactors.Accounts
             {
                 try
                 {   
-                    var result = NormeviaWebServiceProvider.CreateCustomerId();
-                    observer.OnNext(result);
+                    observer.OnNext(NormeviaWebServiceProvider.CreateCustomerId());
                 }
                 catch (Exception e)
                 {

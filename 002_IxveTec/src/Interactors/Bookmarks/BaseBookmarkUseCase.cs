@@ -63,12 +63,10 @@ public abstract class BaseBookmarkUseCase<TResult, TParams> : BaseUseCase<TResul
         var userId = await GetUserIdAsync();
 
         var bookmarkList = await FindByCourseIdAsync(courseId);
-        var result = bookmarkList
+        return bookmarkList
             .Where(x => x.UserId == userId && x.Type == bookmarkType)
             .OrderByDescending(x => x.CreatedOn)
             .ToList();
-        
-        return result;
     }
 
     protected async Task<List<ReaderBookmarkEntity>> GetBookmarksBySpineIndexAsync(string courseId, int index, ReaderBookmarkType bookmarkType)

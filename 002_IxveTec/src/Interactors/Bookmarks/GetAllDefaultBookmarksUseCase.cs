@@ -19,10 +19,8 @@ public class GetAllDefaultBookmarksUseCase : BaseBookmarkUseCase<List<ReaderBook
         var userId = await GetUserIdAsync();
 
         var bookmarkList = await GetAllAsync();
-        var result = bookmarkList
+        return bookmarkList
             .Where(x => x.UserId == userId && x.Type == ReaderBookmarkType.defaultBookmark)
             .ToList();
-        
-        return result;
     }
 }

@@ -43,9 +43,7 @@ internal class GetUserDiaryDataUseCase : BaseUseCase<List<DiaryListItem>, GetUse
 
                         string usrEmail = currentUser.Email;
                         var currentClassMoodleId = currentUser.ClassList.FirstOrDefault()?.MoodleId;
-                        var result = DiaryRepo.FindByDateRange(currentUser.Id, usrEmail, currentClassMoodleId, param.DateFrom, param.DateTo);
-
-                        observer.OnNext(result);
+                        observer.OnNext(DiaryRepo.FindByDateRange(currentUser.Id, usrEmail, currentClassMoodleId, param.DateFrom, param.DateTo));
                     }
                     catch (Exception err)
                     {
