@@ -45,7 +45,7 @@ namespace IxveTec.Services.Books.Impl
         private BaseBookEntry MakeBookEntityV2(Services.Compression.IArchiveReader arch, string configJsonText)
         {
             String opfText = null;
-            var opfEntry = arch.FindItemByKey("content.opf");
+            var opfEntry = arch.FindItemByKey(BookEntityV2.CONTENT_OPF);
 
             if (opfEntry == null)
                 throw new BookFormatException();
