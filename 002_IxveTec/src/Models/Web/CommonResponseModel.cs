@@ -35,7 +35,7 @@ namespace IxveTec.Models.Web
         {
             if (Error != null)
             {
-                var exception = (Exception)new Exception(Error);
+                var exception = new Exception(Error);
                 // The match ignores case, so a result of "useraccessexception" picks
                 // UserAccessException; a null or unknown result leaves the plain Exception.
                 var exceptionType = EXCEPTION_TYPES

@@ -153,7 +153,7 @@ namespace IxveTec.Storages.Impl
             return Task.Run(() =>
             {
                 var item = FindCacheItem(courseId, key);
-                return item == null ? -1L : (long)(item.DataBytes?.Length ?? 0);
+                return item == null ? -1L : (item.DataBytes?.Length ?? 0);
             });
         }
 
