@@ -55,8 +55,7 @@ namespace IxveTec.Utils
             using (var sw = new StringWriter())
             {
                 h.Save(sw);
-                var text = sw.ToString();
-                return text;
+                return sw.ToString();
             }
         }
         #endregion
@@ -168,8 +167,7 @@ namespace IxveTec.Utils
             using (var sw = new StringWriter())
             {
                 h3.Save(sw);
-                var text = sw.ToString();
-                return text;
+                return sw.ToString();
             }
         }
     }

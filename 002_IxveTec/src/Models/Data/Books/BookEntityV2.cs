@@ -130,9 +130,7 @@ namespace IxveTec.Models.Data.Books
                 // A file missing from the archive listing leaves arcSize at 0.
                 arcItems.TryGetValue(path, out var arcSize);
 
-                var item = new BookContentItem(x.Id ?? "", path, x.MediaType ?? "", arcSize);
-
-                return item;
+                return new BookContentItem(x.Id ?? "", path, x.MediaType ?? "", arcSize);
 
             }).ToList();
 

@@ -30,8 +30,7 @@ namespace IxveTec.Models.Data.Books
 
         private V3ConfigModel GetBookConfig()
         {
-            var model = JsonConvert.DeserializeObject<V3ConfigModel>(ConfigJsonTextInstance);
-            return model;
+            return JsonConvert.DeserializeObject<V3ConfigModel>(ConfigJsonTextInstance);
         }
 
         protected override List<BookContentItem> GetContentItems()
