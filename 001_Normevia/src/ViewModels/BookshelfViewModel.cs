@@ -10,8 +10,8 @@ namespace Normevia.ViewModels
 	{
 		protected override List<OverlayContextMenuItem> BuildContextMenu(List<OverlayContextMenuItem> menu)
 		{
-			menu.Add(new OverlayContextMenuItem() { Id = 0, Icon = Assets.IcMenuDelete, Label = Strings.BasicBookListActionMenuDeleteFiles});
-			menu.Add(new OverlayContextMenuItem() { Id = 1, Icon = Assets.IcMenuFavorite, Label = Strings.BasicBookListActionMenuAddFavorites });
+			menu.Add(new OverlayContextMenuItem() { Id = ID_MENU_DELETE_FILES, Icon = Assets.IcMenuDelete, Label = Strings.BasicBookListActionMenuDeleteFiles});
+			menu.Add(new OverlayContextMenuItem() { Id = ID_MENU_FAVORITES, Icon = Assets.IcMenuFavorite, Label = Strings.BasicBookListActionMenuAddFavorites });
 			return menu;
 		}
 

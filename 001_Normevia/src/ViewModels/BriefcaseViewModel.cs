@@ -10,7 +10,7 @@ namespace Normevia.ViewModels
 	{
 		protected override List<OverlayContextMenuItem> BuildContextMenu(List<OverlayContextMenuItem> menu)
 		{
-			menu.Add(new OverlayContextMenuItem() { Id = 0, Icon = Assets.IcMenuDelete, Label = Strings.BasicBookListActionMenuRemoveFavorites });
+			menu.Add(new OverlayContextMenuItem() { Id = ID_MENU_DELETE_FILES, Icon = Assets.IcMenuDelete, Label = Strings.BasicBookListActionMenuRemoveFavorites });
 			return menu;
 		}
 
