@@ -1,4 +1,5 @@
 using IxveTec.Presenters.LoginPage;
+using Normevia.AppSystem;
 using Normevia.Resources;
 using IxveTec.Views.LoginPage;
 using IxveTec.Presenters.Navigation;
@@ -48,9 +49,9 @@ namespace Normevia.ViewModels
 
             var result = true;
 
-            if ((LoginText ?? "").Trim().Length < 3)
+            if ((LoginText ?? "").Trim().Length < AppConst.FormValidation.LOGIN_MIN_LENGTH)
             {
-                LoginFieldErrorText = string.Format(Strings.MessageValidationFieldShouldBeLongerThan, 3);
+                LoginFieldErrorText = string.Format(Strings.MessageValidationFieldShouldBeLongerThan, AppConst.FormValidation.LOGIN_MIN_LENGTH);
                 result = false;
             }
             if (string.IsNullOrWhiteSpace(PasswordText))

@@ -12,6 +12,7 @@ using IxveTec.Presenters.Navigation;
 using IxveTec.Presenters.UserRegistrationPage;
 using IxveTec.Models.Views.UserRegistrationPage;
 using IxveTec.Views.UserRegistrationPage;
+using Normevia.AppSystem;
 using Normevia.Resources;
 using IxveTec.Utils;
 
@@ -294,18 +295,18 @@ namespace Normevia.ViewModels
 
             // Requires at least three characters after trimming, with null treated as empty. For
             // example, " ab " trims to "ab", length 2, and fails.
-            if ((LoginText ?? "").Trim().Length < 3)
+            if ((LoginText ?? "").Trim().Length < AppConst.FormValidation.LOGIN_MIN_LENGTH)
             {
-                LoginFieldErrorText = string.Format(Strings.MessageValidationFieldShouldBeLongerThan, 3);
+                LoginFieldErrorText = string.Format(Strings.MessageValidationFieldShouldBeLongerThan, AppConst.FormValidation.LOGIN_MIN_LENGTH);
                 isValid = false;
             }
 
             
             // The password follows the same trimmed three-character rule, but the repeat below is
             // compared with the untrimmed text.
-            if ((PasswordText ?? "").Trim().Length < 3)
+            if ((PasswordText ?? "").Trim().Length < AppConst.FormValidation.PASSWORD_MIN_LENGTH)
             {
-                PasswordFieldErrorText = string.Format(Strings.MessageValidationFieldShouldBeLongerThan, 3);
+                PasswordFieldErrorText = string.Format(Strings.MessageValidationFieldShouldBeLongerThan, AppConst.FormValidation.PASSWORD_MIN_LENGTH);
                 isValid = false;
             }
             
@@ -323,15 +324,15 @@ namespace Normevia.ViewModels
             }
 
             // Surname and user name share the same trimmed three-character minimum.
-            if ((SurnameText ?? "").Trim().Length < 3)
+            if ((SurnameText ?? "").Trim().Length < AppConst.FormValidation.SURE_NAME_MIN_LENGTH)
             {
-                SurnameFieldErrorText = string.Format(Strings.MessageValidationFieldShouldBeLongerThan, 3);
+                SurnameFieldErrorText = string.Format(Strings.MessageValidationFieldShouldBeLongerThan, AppConst.FormValidation.SURE_NAME_MIN_LENGTH);
                 isValid = false;
             }
 
-            if ((UserNameText ?? "").Trim().Length < 3)
+            if ((UserNameText ?? "").Trim().Length < AppConst.FormValidation.NAME_MIN_LENGTH)
             {
-                UserNameFieldErrorText = string.Format(Strings.MessageValidationFieldShouldBeLongerThan, 3);
+                UserNameFieldErrorText = string.Format(Strings.MessageValidationFieldShouldBeLongerThan, AppConst.FormValidation.NAME_MIN_LENGTH);
                 isValid = false;
             }
             
