@@ -20,6 +20,7 @@ using IxveTec.Models.Data.Reader;
 using IxveTec.Utils;
 using Microsoft.Maui.ApplicationModel;
 
+using Normevia.AppSystem;
 using Normevia.Resources;
 using Normevia.Models;
 using Normevia.Services.Platform;
@@ -273,7 +274,7 @@ namespace Normevia.ViewModels
         /// </summary>
         private async Task NavToPageButtonTap()
         {
-            await Task.Delay(300);
+            await Task.Delay((int)AppConst.UI.NEXT_ANIMATION_WAIT_DURATION);
             ShowTextInputDialog(
                 Strings.ReaderViewMenuNavigateToPageMarker,
                 Strings.ReaderViewMenuNavigateToPageMarkerPlaceholder,
