@@ -67,7 +67,7 @@ namespace Normevia.ViewModels
 
         public override void Dispose()
         {
-            (_presenter as IDisposable)?.Dispose();
+            _presenter?.Dispose();
             base.Dispose();
         }
     }
