@@ -258,10 +258,10 @@ namespace Normevia.ViewModels
                 ShowTextInputDialog(
                     Strings.ReaderViewAddBookmarkTitle,
                     Strings.ReaderViewAddBookmarkPlaceholder,
-                    new Action<string>(label =>
+                    label =>
                     {
                         OnAddBookmark?.Invoke(label);    
-                    }),
+                    },
                     maxLength: 30
                 );
             }
@@ -278,10 +278,10 @@ namespace Normevia.ViewModels
             ShowTextInputDialog(
                 Strings.ReaderViewMenuNavigateToPageMarker,
                 Strings.ReaderViewMenuNavigateToPageMarkerPlaceholder,
-                new Action<string>(navToText =>
+                navToText =>
                 {
                     OnNavigateToPrintedPageNumberClick?.Invoke(navToText);    
-                }),
+                },
                 maxLength: 4
             );
         }
@@ -313,7 +313,7 @@ namespace Normevia.ViewModels
         
         private void MoreButtonTap()
         {
-            this.ShowOverlayContextMenu(_moreMenu, new Action<OverlayContextMenuItem>(item => {
+            this.ShowOverlayContextMenu(_moreMenu, item => {
                 // An id not listed here is ignored.
                 switch (item.Id)
                 {
@@ -329,7 +329,7 @@ namespace Normevia.ViewModels
                         TaskHelper.HandleCompletion(NavToPageButtonTap());
                         break;
                 }
-            }));
+            });
         }
 
         /// <summary>
