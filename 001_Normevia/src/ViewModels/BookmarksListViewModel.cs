@@ -81,7 +81,7 @@ namespace Normevia.ViewModels
 			{
 				OnRequestRefresh?.Invoke();
 			});
-			_ = ToolbarActionState = BaseActionToolbarState.delete;
+			ToolbarActionState = BaseActionToolbarState.delete;
 		}
 
 

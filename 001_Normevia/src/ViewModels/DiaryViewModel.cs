@@ -46,7 +46,7 @@ namespace Normevia.ViewModels
 				if (rangePair == null) return;
 				OnApplyDateFilter?.Invoke(rangePair.Item1, rangePair.Item2);
 			});
-			_ = ToolbarActionState = BaseActionToolbarState.filter;
+			ToolbarActionState = BaseActionToolbarState.filter;
 		}
 		protected override void OnToolbarPrimaryAction(BaseActionToolbarState state)
 		{
