@@ -196,8 +196,7 @@ namespace Normevia.ViewModels
         {
             var hasItemsForDelete = BookListItems?.Where(x => x.IsDeleteButtonVisible || x.IsMarkBookButtonVisible)?.Count() > 0;
             
-            var state = hasItemsForDelete ? BaseActionToolbarState.cancel : BaseActionToolbarState.expand;
-            ToolbarActionState = state;
+            ToolbarActionState = hasItemsForDelete ? BaseActionToolbarState.cancel : BaseActionToolbarState.expand;
         }
 
         private void ShowFiltersDialog()

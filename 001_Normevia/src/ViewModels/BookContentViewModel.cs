@@ -202,7 +202,6 @@ namespace Normevia.ViewModels
 			}
 			if (arg is JsOnDocumentClickEvent)
 			{
-				var r = (JsOnDocumentClickEvent)arg;
 				JsOnDocumentClickEvent();
 			}
 			if (arg is JsSetTextSearchResultsCount)

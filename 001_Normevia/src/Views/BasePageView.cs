@@ -28,8 +28,7 @@ namespace Normevia.Views
         {
             if (_width <= 0 && _height <= 0 && width > 0 && height > 0)
             {
-                var newContent = BuildContentWrapper(Content);
-                Content = newContent;
+                Content = BuildContentWrapper(Content);
             }
 
             _width = width;
@@ -73,12 +72,10 @@ namespace Normevia.Views
 
         protected List<View> GetAllCustomControls()
         {
-            var result = this.GetVisualTreeDescendants()
+            return this.GetVisualTreeDescendants()
                 .Where(x => x is Controls.ICustomControl)
                 .Cast<View>()
                 .ToList();
-
-            return result;
         }
 
         protected virtual void OnUnloaded(object sender, EventArgs e)
