@@ -13,8 +13,8 @@ public partial class WelcomeView : BasePageView
     }
 
     /// <summary>
-    /// Construeix el WelcomeViewModel.
+    /// Builds the WelcomeViewModel.
     /// </summary>
-    /// <returns>El WelcomeViewModel.</returns>
+    /// <returns>The WelcomeViewModel.</returns>
     protected override BaseViewModel BuildViewModel() => this.Resolve<WelcomeViewModel>();
 }
