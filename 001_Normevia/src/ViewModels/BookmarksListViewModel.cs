@@ -81,7 +81,7 @@ namespace Normevia.ViewModels
 			{
 				OnRequestRefresh?.Invoke();
 			});
-			_ = ToolbarActionState = BaseActionToolbarState.delete;
+			ToolbarActionState = BaseActionToolbarState.delete;
 		}
 
 
@@ -118,7 +118,7 @@ namespace Normevia.ViewModels
 
 		public override void Dispose()
 		{
-			(_presenter as IDisposable)?.Dispose();
+			_presenter?.Dispose();
 			base.Dispose();
 		}
 	}

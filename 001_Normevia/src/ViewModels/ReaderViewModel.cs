@@ -20,6 +20,7 @@ using IxveTec.Models.Data.Reader;
 using IxveTec.Utils;
 using Microsoft.Maui.ApplicationModel;
 
+using Normevia.AppSystem;
 using Normevia.Resources;
 using Normevia.Models;
 using Normevia.Services.Platform;
@@ -257,10 +258,10 @@ namespace Normevia.ViewModels
                 ShowTextInputDialog(
                     Strings.ReaderViewAddBookmarkTitle,
                     Strings.ReaderViewAddBookmarkPlaceholder,
-                    new Action<string>(label =>
+                    label =>
                     {
                         OnAddBookmark?.Invoke(label);    
-                    }),
+                    },
                     maxLength: 30
                 );
             }
@@ -273,14 +274,14 @@ namespace Normevia.ViewModels
         /// </summary>
         private async Task NavToPageButtonTap()
         {
-            await Task.Delay(300);
+            await Task.Delay((int)AppConst.UI.NEXT_ANIMATION_WAIT_DURATION);
             ShowTextInputDialog(
                 Strings.ReaderViewMenuNavigateToPageMarker,
                 Strings.ReaderViewMenuNavigateToPageMarkerPlaceholder,
-                new Action<string>(navToText =>
+                navToText =>
                 {
                     OnNavigateToPrintedPageNumberClick?.Invoke(navToText);    
-                }),
+                },
                 maxLength: 4
             );
         }
@@ -312,7 +313,7 @@ namespace Normevia.ViewModels
         
         private void MoreButtonTap()
         {
-            this.ShowOverlayContextMenu(_moreMenu, new Action<OverlayContextMenuItem>(item => {
+            this.ShowOverlayContextMenu(_moreMenu, item => {
                 // An id not listed here is ignored.
                 switch (item.Id)
                 {
@@ -328,7 +329,7 @@ namespace Normevia.ViewModels
                         TaskHelper.HandleCompletion(NavToPageButtonTap());
                         break;
                 }
-            }));
+            });
         }
 
         /// <summary>
