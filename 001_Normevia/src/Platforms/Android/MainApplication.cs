@@ -20,7 +20,7 @@ public class MainApplication : MauiApplication
     {
         Initializer = new AppInitializer(this);
 
-        this.RegisterActivityLifecycleCallbacks((global::Android.App.Application.IActivityLifecycleCallbacks)this.Resolve<IActivityRegistry>());
+        this.RegisterActivityLifecycleCallbacks(this.Resolve<IActivityRegistry>());
 
         return MauiProgram.CreateMauiApp();
     }

@@ -269,7 +269,7 @@ namespace Normevia.Services.Background.Impl
         private void StopAllDownloads()
         {
             var ids = GetAllDownloads()
-                .Select(x => (long)x.Id)
+                .Select(x => x.Id)
                 .ToArray();
 
             if (ids.Length == 0)
