@@ -21,9 +21,9 @@ namespace Normevia.Configuration {
             _androidAppCacheDir = context.CacheDir.AbsolutePath;
             _androidAppFilesDir = context.FilesDir.AbsolutePath;
             AppCacheDirectoryPath = System.IO.Path.Combine(_androidAppFilesDir, "caches");
-            AppDatabasePath = System.IO.Path.Combine(_androidAppFilesDir, "appData.db");
-            AppBookStorageIndexDatabasePath = System.IO.Path.Combine(_androidAppFilesDir, "bookStorageIndex.db");
-            AppContentCacheIndexDatabasePath = System.IO.Path.Combine(_androidAppFilesDir, "contentCacheIndex.db");
+            AppDatabasePath = System.IO.Path.Combine(_androidAppFilesDir, DEFAULT_APP_DATABASE_NAME);
+            AppBookStorageIndexDatabasePath = System.IO.Path.Combine(_androidAppFilesDir, DEFAULT_APP_BOOK_STORAGE_INDEX_DATABASE_NAME);
+            AppContentCacheIndexDatabasePath = System.IO.Path.Combine(_androidAppFilesDir, DEFAULT_APP_CONTENT_CACHE_INDEX_DATABASE_NAME);
             var deviceId = Settings.Secure.GetString(context.ContentResolver, Settings.Secure.AndroidId);
             DeviceId = MD5Helper.CreateMD5(deviceId);
         }
