@@ -23,11 +23,11 @@ namespace IxveTec.Presenters.BookmarksListPage.Impl
         private IPageNavigation Navigation = null;
         private GetAllDefaultBookmarksUseCase GetAllDefaultBookmarksUseCase = null;
         private RemoveBookmarkByIdUseCase RemoveBookmarkByIdUseCase = null;
-        private List<UIBookmarksListItem> CachedBooksList = null;
+        private List<UIBookmarksListItem> CachedBookmarksList = null;
 
         public IBookmarksListPagePresenter Initialize(IBookmarksListPageView view, IPageNavigation navigation)
         {
-            CachedBooksList = new List<UIBookmarksListItem>();
+            CachedBookmarksList = new List<UIBookmarksListItem>();
             View = view;
             Navigation = navigation;
             View.OnViewHide += OnViewHide;
@@ -36,8 +36,8 @@ namespace IxveTec.Presenters.BookmarksListPage.Impl
             View.OnBackRequested += OnViewBackRequested;
             View.OnBookmarksListItemClick += OnBookmarksListItemClick;
             View.OnBookmarksListItemLongClick += OnBookmarksListItemLongClick;
-            View.OnShowBookmarksListRemoveAction += ShowBookListRemoveAction;
-            View.OnCancelBookmarksListActions += OnViewCancelBookListActions;
+            View.OnShowBookmarksListRemoveAction += ShowBookmarksListRemoveAction;
+            View.OnCancelBookmarksListActions += OnViewCancelBookmarksListActions;
             return this;
         }
 
@@ -56,8 +56,8 @@ namespace IxveTec.Presenters.BookmarksListPage.Impl
             View.OnBackRequested -= OnViewBackRequested;
             View.OnBookmarksListItemClick -= OnBookmarksListItemClick;
             View.OnBookmarksListItemLongClick -= OnBookmarksListItemLongClick;
-            View.OnShowBookmarksListRemoveAction -= ShowBookListRemoveAction;
-            View.OnCancelBookmarksListActions -= OnViewCancelBookListActions;
+            View.OnShowBookmarksListRemoveAction -= ShowBookmarksListRemoveAction;
+            View.OnCancelBookmarksListActions -= OnViewCancelBookmarksListActions;
         }
 
         private void DisposeUseCases()
@@ -88,15 +88,15 @@ namespace IxveTec.Presenters.BookmarksListPage.Impl
             return null;
         }
 
-        private bool CancelBookListActions()
+        private bool CancelBookmarksListActions()
         {
             List<int> updated = new List<int>();
-            lock (CachedBooksList) {
-                for(int  i = 0; i < CachedBooksList.Count; i++)
+            lock (CachedBookmarksList) {
+                for(int  i = 0; i < CachedBookmarksList.Count; i++)
                 {
-                    if (CachedBooksList[i].IsDeleteButtonVisible)
+                    if (CachedBookmarksList[i].IsDeleteButtonVisible)
                     {
-                        CachedBooksList[i].IsDeleteButtonVisible = false;
+                        CachedBookmarksList[i].IsDeleteButtonVisible = false;
                         updated.Add(i);
                     }
                 }
@@ -119,23 +119,23 @@ namespace IxveTec.Presenters.BookmarksListPage.Impl
             Navigation.NavigateTo(NavigationPagesEnum.ReaderPage, readerStartParams);
         }
         
-        private void OnBooksListRequestSuccess(List<ReaderBookmarkEntity> list)
+        private void OnBookmarksListRequestSuccess(List<ReaderBookmarkEntity> list)
         {
-            lock (CachedBooksList)
+            lock (CachedBookmarksList)
             {
-                CachedBooksList.Clear();
-                CachedBooksList.AddRange(list.Select(x => MapToUIBookmarksListItem(x)).ToList());
+                CachedBookmarksList.Clear();
+                CachedBookmarksList.AddRange(list.Select(x => MapToUIBookmarksListItem(x)).ToList());
             }
-            View?.SetBookmarksListItems(CachedBooksList);
+            View?.SetBookmarksListItems(CachedBookmarksList);
         }
 
-        private void OnBooksListRequestError(Exception exception)
+        private void OnBookmarksListRequestError(Exception exception)
         {
             View?.SetBookmarksListRefreshing(false);
             HandleErrors(exception);
         }
 
-        private void OnBooksListRequestCompleted()
+        private void OnBookmarksListRequestCompleted()
         {
             View?.SetBookmarksListRefreshing(false);
         }
@@ -150,19 +150,19 @@ namespace IxveTec.Presenters.BookmarksListPage.Impl
             DisposeUseCases();
         }
 
-        private void OnViewCancelBookListActions()
+        private void OnViewCancelBookmarksListActions()
         {
-            CancelBookListActions();
+            CancelBookmarksListActions();
         }
 
-        private void ShowBookListRemoveAction()
+        private void ShowBookmarksListRemoveAction()
         {
             List<int> updated = new List<int>();
-            lock (CachedBooksList)
+            lock (CachedBookmarksList)
             {
-                for (int i = 0; i < CachedBooksList.Count; i++)
+                for (int i = 0; i < CachedBookmarksList.Count; i++)
                 {
-                    CachedBooksList[i].IsDeleteButtonVisible = true;
+                    CachedBookmarksList[i].IsDeleteButtonVisible = true;
                     updated.Add(i);
                 }
             }
@@ -171,18 +171,18 @@ namespace IxveTec.Presenters.BookmarksListPage.Impl
 
         private void OnBookmarksListItemLongClick(int index)
         {
-            if (CachedBooksList == null || index < 0 || index > CachedBooksList.Count - 1)
+            if (CachedBookmarksList == null || index < 0 || index > CachedBookmarksList.Count - 1)
             {
                 return;
             }
 
-            CachedBooksList[index].IsDeleteButtonVisible = true;
+            CachedBookmarksList[index].IsDeleteButtonVisible = true;
             View?.NotifyBookmarksListItemsUpdated(new List<int>() { index });
         }
 
         private bool OnViewBackRequested()
         {
-            if (CancelBookListActions())
+            if (CancelBookmarksListActions())
             {
                 return false;
             }
@@ -194,17 +194,17 @@ namespace IxveTec.Presenters.BookmarksListPage.Impl
             View?.SetBookmarksListRefreshing(true);
             GetAllDefaultBookmarksUseCase?.Dispose();
             GetAllDefaultBookmarksUseCase = _resolver.Get<GetAllDefaultBookmarksUseCase>();
-            GetAllDefaultBookmarksUseCase.Execute(null, OnBooksListRequestSuccess, OnBooksListRequestError, OnBooksListRequestCompleted);
+            GetAllDefaultBookmarksUseCase.Execute(null, OnBookmarksListRequestSuccess, OnBookmarksListRequestError, OnBookmarksListRequestCompleted);
         }
 
         private void OnBookmarksListItemClick(int index)
         {
-            if(CachedBooksList == null || index < 0 || index > CachedBooksList.Count -1)
+            if(CachedBookmarksList == null || index < 0 || index > CachedBookmarksList.Count -1)
             {
                 return;
             }
 
-            UIBookmarksListItem item = CachedBooksList[index];
+            UIBookmarksListItem item = CachedBookmarksList[index];
 
             if (item.IsDeleteButtonVisible)
             {
