@@ -16,12 +16,12 @@ public partial class MainActivity : MauiAppCompatActivity
 
         CreateNotificationChannel();
 
-        // Pedem els permisos d'encendre la pantalla i vibrar
+        // Ask for the permissions to turn the screen on and to vibrate
         var permissions = new string[] { Android.Manifest.Permission.WakeLock, Android.Manifest.Permission.Vibrate };
         ActivityCompat.RequestPermissions(this, permissions, PermissionRequestID);
 
-        // Ens assegurem que es mostra per sobre de la pantalla de bloqueig i que sigui visible
-        // en el moment en que el dispositiu es desperta.
+        // Make sure it shows above the lock screen and is visible
+        // the moment the device wakes up.
         Window?.AddFlags(Android.Views.WindowManagerFlags.ShowWhenLocked |
                          Android.Views.WindowManagerFlags.TurnScreenOn |
                          Android.Views.WindowManagerFlags.KeepScreenOn);

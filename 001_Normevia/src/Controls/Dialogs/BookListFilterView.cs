@@ -1,11 +1,11 @@
 namespace Normevia.Controls.Dialogs;
 
 /// <summary>
-/// 书单筛选栏
+/// Book list filter bar
 /// </summary>
 public partial class BookListFilterView
 {
-	//构造
+	//Constructor
 	public BookListFilterView()
 	{
 		InitializeComponent();
