@@ -632,7 +632,7 @@ namespace IxveTec.Handlers {
                }
             }
             StatisticsHandler.AddStatisticsEntry(new Models.Data.Statistics.UserTaskStaticstics {
-               Type = "taskResult",
+               Type = Models.Data.Statistics.BaseStatisticsEntry.TYPE_USER_TASK_RESULT,
                TaskId = taskId,
                Result = result,
                Email = this.AccountManager.CurrentUser.Email ?? "",
